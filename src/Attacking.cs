@@ -134,7 +134,6 @@ public class Attacking : MonoBehaviour
 
 	public void addArrowCount(int i)
 	{
-        // Ignores i and always adds one arrow.
-        arrowCount+=1;
+        arrowCount+=i;
 	}
 }

@@ -1,38 +1,38 @@
 using UnityEngine;
 
 class Projectile {
-    public float               Range;
-    public int                 YLevel;
-    public int                 ArrowIndex;
-    public int                 Damage;
-    public int                 Push;
-    public int                 Team;
-    public string              OwnerId;
-    public string              X;
-    public string              Z;
-    public string              Speed;
-    public string              PosY;
+    public float               r;
+    public int                 y;
+    public int                 i;
+    public int                 d;
+    public int                 p;
+    public int                 t;
+    public string              o;
+    public string              x;
+    public string              z;
+    public string              s;
+    public string              py;
     public Projectile(string ownerId, float _x, float _z, float _py, int _y, float range, int damage, float speed, int push, int arrowIndex, int team) {
         // Each float is sent as text cut to at most six characters, so 12.345678 becomes "12.345"
         // and a shorter value such as 3.5 stays whole.
-        OwnerId = ownerId;  X = _x.ToString().Substring(0,_x.ToString().Length>6?6:_x.ToString().Length);
-        YLevel = _y;       Z = _z.ToString().Substring(0,_z.ToString().Length>6?6:_z.ToString().Length);
-        PosY = _py.ToString().Substring(0,_py.ToString().Length>6?6:_py.ToString().Length);
-        ArrowIndex = arrowIndex; Damage = damage;   Range = range;
-        Speed = speed.ToString().Substring(0,speed.ToString().Length>6?6:speed.ToString().Length);
-        Push = push;
-        Team = team;
+        o = ownerId;  x = _x.ToString().Substring(0,_x.ToString().Length>6?6:_x.ToString().Length);
+        y = _y;       z = _z.ToString().Substring(0,_z.ToString().Length>6?6:_z.ToString().Length);
+        py = _py.ToString().Substring(0,_py.ToString().Length>6?6:_py.ToString().Length);
+        i = arrowIndex; d = damage;   r = range;
+        s = speed.ToString().Substring(0,speed.ToString().Length>6?6:speed.ToString().Length);
+        p = push;
+        t = team;
     }
 }
 
 class playerAt {
-    public int HeroId;
-    public int Team;
-    public string Name;
+    public int h;
+    public int t;
+    public string n;
     public playerAt(string name, int heroId, int team) {
-        Name = name;
-        HeroId = heroId;
-        Team = team;
+        n = name;
+        h = heroId;
+        t = team;
     }
 }
 
@@ -41,12 +41,12 @@ class playerAt {
 /// degrees.
 /// </summary>
 class playerAtXyz {
-    public int Rotation;
-    public string X;
-    public string Z;
+    public int y;
+    public string x;
+    public string z;
     public playerAtXyz(string _x, string _z, int rot) {
-        X = _x;
-        Z = _z;
-        Rotation = rot;
+        x = _x;
+        z = _z;
+        y = rot;
     }
 }

@@ -10,27 +10,27 @@ using UnityEngine.UI;
 public class bandwidthTest : MonoBehaviour {
     private string[] databaseOnline = new string[]
    {
-        "your-online-db-1",
-        "your-online-db-2",
-        "your-online-db-3",
-        "your-online-db-4"
+        "matchdb-on01",
+        "matchdb-on02",
+        "matchdb-on03",
+        "matchdb-on04"
    };
     private string[] databaseBattle = new string[]
   {
-        "your-battle-db-1",
-        "your-battle-db-2",
-        "your-battle-db-3"
+        "matchdb-ba01",
+        "matchdb-ba02",
+        "matchdb-ba03"
   };
     private string[] databaseTeam = new string[]
    {
-     "your-team-db-1",
-     "your-team-db-2",
-        "your-team-db-3"
+     "matchdb-az01",
+     "matchdb-b301",
+        "matchdb-bt01"
    };
     private string[] databaseRoom = new string[]
     {
-            "your-room-db-1",
-        "your-room-db-2"
+            "matchdb-1d01",
+        "matchdb-8c01"
     };
     /// <summary>
     /// The shard names below are used as database host names; each mode's list length has to match

@@ -45,9 +45,9 @@ public class coinTo : MonoBehaviour
     public void toCoinDouble()
     {
         // Adds the same amount again, e.g. 100 becomes 200 and 100 more is saved.
+        PlayerPrefs.SetInt("coin", PlayerPrefs.GetInt("coin") + toval);
         toval += toval;
         Invoke("beginTrue", 0.5f);
-        PlayerPrefs.SetInt("coin", PlayerPrefs.GetInt("coin") + toval);
     }
 
     public void beginTrue()

@@ -187,7 +187,7 @@ public class menuManager : MonoBehaviour
             stat.text =roomList[locat];
             if(locat==1)
             {
-                if (limitMaster < PlayerPrefs.GetInt("best"))
+                if (limitMaster < int.Parse("0" + PlayerPrefs.GetString("best")))
                 {
                     lock1.SetActive(false); PlayerPrefs.SetString("arena", "master");
                 }else
@@ -197,7 +197,7 @@ public class menuManager : MonoBehaviour
             }
             if (locat == 2)
             {
-                if (limitGod < PlayerPrefs.GetInt("best"))
+                if (limitGod < int.Parse("0" + PlayerPrefs.GetString("best")))
                 {
                     lock2.SetActive(false); PlayerPrefs.SetString("arena", "god");
                 }
@@ -221,7 +221,7 @@ public class menuManager : MonoBehaviour
             stat.text = roomList[locat];
             if (locat == 1)
             {
-                if (limitMaster < PlayerPrefs.GetInt("best"))
+                if (limitMaster < int.Parse("0" + PlayerPrefs.GetString("best")))
                 {
                     lock1.SetActive(false); PlayerPrefs.SetString("arena", "master");
                 }
@@ -1108,6 +1108,7 @@ public class menuManager : MonoBehaviour
                         }
                         PlayerPrefs.SetString("room", snapshot.Key);
                         FirebaseDatabase.DefaultInstance.GetReference("created5v5").Child(PlayerPrefs.GetString("room")).ValueChanged += eventAddedTeam5vs5;
+                        myTeam = team1;
                         team com = new team(team1, PlayerPrefs.GetString("playerName"), PlayerPrefs.GetInt("hero"));
                         var data = JsonUtility.ToJson(com);
                         // Same random key scheme as JoinRoom, in [100, 100000).

@@ -77,7 +77,7 @@ public class playerFirebase : MonoBehaviour {
 
 	public void attacking(int random, int arrowIndex, float posx, float posz, float posy, int roty, int damage, float range, float speed, int push, string ownerID, int team){
 		_sync.addArrowName("arrow"+random);
-		at _arrow = new at(ownerID,posx,posz,posy, roty, range, damage, 	speed, push, arrowIndex,team);
+		Projectile _arrow = new Projectile(ownerID,posx,posz,posy, roty, range, damage, 	speed, push, arrowIndex,team);
 		Debug.Log(speed.ToString());
 
 		string json = JsonUtility.ToJson(_arrow);

@@ -143,6 +143,7 @@ public class scoreBoard : MonoBehaviour {
         textsscores[selfToleranceLevel].color = Color.yellow;
         selfIndex.text = (selfToleranceLevel + 1) + "";
         selfScore.text = scores[selfToleranceLevel] + "";
+        PlayerPrefs.SetString("last", selfScore.text);
     }
     /// <summary>
     /// scores[0] is taken as the local player's score; team 1 counts as red and every other value
@@ -161,6 +162,7 @@ public class scoreBoard : MonoBehaviour {
         bool hasRoom1 = false;       
         bool hasRoom0 = false;
         selfScore1.text = scores[0] + "";
+        PlayerPrefs.SetString("last", selfScore1.text);
         for (int i = 0; i < teams.Length; i++)
         {
             if (teams[i] == 1)
