@@ -77,8 +77,8 @@ public static class Commands
                 return Show(w.Length > 1 ? w[1] : string.Empty);
             case "db":
                 {
-                    if (w.Length < 3) return "db get|set|rm PATH [JSON]";
-                    string[] pj = w[2].Split(' ', 2);
+                    if (w.Length < 2) return "db get|set|rm PATH [JSON]";
+                    string[] pj = w.Length > 2 ? w[2].Split(' ', 2) : new[] { string.Empty };
                     DatabaseReference r = FirebaseDatabase.DefaultInstance.RootReference.Child(pj[0]);
                     string answer = "no answer";
                     if (w[1] == "get") Engine.Do(() => r.GetValueAsync().ContinueWith(t => answer = t.Result.GetRawJsonValue()));
@@ -99,13 +99,14 @@ public static class Commands
     public static string Show(string word)
     {
         StringBuilder s = new StringBuilder();
-        foreach (GameObject g in Engine.Objects().Where(g => g.name.Contains(word)))
+        foreach (GameObject g in Engine.Objects())
         {
             Text t = g.GetComponent<Text>();
             InputField i = g.GetComponent<InputField>();
             Slider b = g.GetComponent<Slider>();
-            Transform p = g.transform.parent;
-            s.Append((p != null ? p.name + "/" : "") + g.name);
+            string name = (g.transform.parent != null ? g.transform.parent.name + "/" : "") + g.name;
+            if (!name.Contains(word)) continue;
+            s.Append(name);
             if (t != null) s.Append(": " + t.text);
             if (i != null) s.Append(": " + i.text);
             if (b != null) s.Append(": " + b.value + "/" + b.maxValue);

@@ -216,6 +216,7 @@ public static class Scenes
         control.animator = heroes[0];
         control.rotationTarget = model.transform;
         Fill(h, ui);
+        h.xpBar.maxValue = 10;
 
         h.ioCoins = With<coinTo>(h.GameOver);
         h.battleCoins = With<coinTo>(h.GameOverBattle);
@@ -293,8 +294,7 @@ public static class Scenes
         anim.gameObject.SetActive(true);
         playerWrite pw = With<playerWrite>(bot, p => { p._anom = anim; p.playerModels = new[] { anim.gameObject }; p.healthBarLines = Objs("line", bot, 7); p.lookRot = anim.transform; });
         Fill(pw, bot);
-        health h = With<health>(bot, x => { x.healthMax = x.healthCurrent = 100; x.spawnPoint = spawn; x.playerAnimator = anim; x.healthBarLines = Objs("healthLine", bot, 7); x.hearts = new GameObject[0]; });
-        Fill(h, bot);
+        With<health>(bot, x => { x.healthMax = x.healthCurrent = 100; x.spawnPoint = spawn; x.playerAnimator = anim; x.healthBar = pw.healthBar; x.healthBarLines = pw.healthBarLines; x.playerName = pw.playerName; });
         With<Attacking>(bot, a => { a.arrows = arrows; a.firePos = new[] { At(Obj("firePos", anim.gameObject), 0, 1.2f, 1).transform }; a.animator = anim; });
         ai brain = With<ai>(bot, a => { a._control = pw; a.player = anim.gameObject; a.goTrans = firstFlag; });
         GameObject sensor = Obj("sensor", bot);

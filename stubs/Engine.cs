@@ -86,8 +86,8 @@ namespace UnityEngine
             {
                 foreach (MonoBehaviour m in Live().ToArray()) if (!m.started && Alive(m)) { m.started = true; Call(m, "Start"); }
                 Physics();
-                foreach (var t in timers.Where(t => t.Key <= Time.time).ToArray()) { timers.Remove(t); Guard(t.Value); }
-                foreach (Invocation i in invokes.Where(i => i.due <= Time.time).OrderBy(i => i.due).ThenBy(i => i.seq).ToArray())
+                foreach (var t in timers.Where(t => t.Key <= Time.time + step / 2).ToArray()) { timers.Remove(t); Guard(t.Value); }
+                foreach (Invocation i in invokes.Where(i => i.due <= Time.time + step / 2).OrderBy(i => i.due).ThenBy(i => i.seq).ToArray())
                 {
                     if (!invokes.Contains(i)) continue;
                     if (i.repeat > 0) i.due += i.repeat; else invokes.Remove(i);

@@ -25,3 +25,15 @@ static class Play
 
     public static GameObject Shown(string name) { return Engine.Objects().FirstOrDefault(g => g.name == name); }
 }
+
+static class Db
+{
+    /// <summary>Points the app at that database, as the game's shard choice would.</summary>
+    public static void Use(string name)
+    {
+        Firebase.Unity.Editor.FirebaseEditorExtensions.SetEditorDatabaseUrl(Firebase.FirebaseApp.DefaultInstance, "https://" + name + ".firebaseio.com/");
+    }
+
+    public static string Get(string path) { return Play.Do("db get " + path); }
+    public static void Set(string path, string json) { Play.Do("db set " + path + " " + json); }
+}
