@@ -39,7 +39,7 @@ public static class Scenes
     static GameObject Obj(string name, GameObject parent = null, bool active = true, string tag = null)
     {
         GameObject g = new GameObject(name);
-        if (parent != null) g.transform.parent = parent.transform;
+        if (parent != null) { g.transform.parent = parent.transform; g.transform.localPosition = Vector3.zero; }
         if (tag != null) g.tag = tag;
         g.SetActive(active);
         return g;
@@ -184,7 +184,7 @@ public static class Scenes
         Transform[] spawns = Enumerable.Range(0, 3).Select(g =>
         {
             GameObject group = Obj("spawnGroup" + g);
-            for (int i = 0; i < 4; i++) At(Obj("spawn" + g + "." + i, group), -6 + 4 * i, g == 2 ? 8 : -8, 0);
+            for (int i = 0; i < 4; i++) At(Obj("spawn" + g + "." + i, group), -6 + 4 * i, g == 2 ? 14 : -14, 0);
             return group.transform;
         }).ToArray();
 
@@ -259,8 +259,9 @@ public static class Scenes
             s.expParent = items.transform;
             s.instExp = Pickup("expItem", false);
             s.instHealth = Pickup("healthItem", true);
-            s.gaOverBattle = h.GameOverBattle;
             s._scoreBoard = sb;
+            // The win screen keeps a battle from being won twice.
+            s.gaOverBattle = sb.YouWinBAttle;
             s._playerFire = pf;
             s.paused = Obj("paused", ui, false);
             s.stopped = Obj("stopped", ui, false);

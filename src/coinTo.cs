@@ -31,6 +31,7 @@ public class coinTo : MonoBehaviour
         else
         {
             to = toval;
+            coinTx.text = to.ToString();
         }
     }
 
