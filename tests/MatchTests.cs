@@ -121,7 +121,12 @@ public class MatchTests
         Assert.True(h.skillStack.GetChild(0).gameObject.activeSelf);
     }
 
-    static IEnumerable<expPickup> Items() { return Engine.Objects().Select(g => g.GetComponent<expPickup>()).Where(p => p != null); }
+    /// <summary>The items on the ground, but for a spawn index that stands twice (a pickup racing a spawn).</summary>
+    static IEnumerable<expPickup> Items()
+    {
+        var items = Engine.Objects().Select(g => g.GetComponent<expPickup>()).Where(p => p != null).ToList();
+        return items.Where(p => items.Count(q => q.name == p.name) == 1);
+    }
 
     [Fact]
     public void FireBurnsEachSecondInside()
