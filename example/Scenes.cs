@@ -32,6 +32,7 @@ public static class Scenes
         FirebaseDatabase.Reset();
         Advertisement.ready = false;
         Advertisement.result = ShowResult.Failed;
+        Advertisement.shown = 0;
         SceneManager.LoadScene(scene);
         Engine.Run(2 * Engine.step);
     }
