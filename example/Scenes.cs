@@ -23,10 +23,11 @@ public static class Scenes
         SceneManager.scenes[1] = Match;
     }
 
-    /// <summary>For a test: a fresh process state (no prefs, an empty database, no ads), then the scene.</summary>
+    /// <summary>For a test: a fresh process state (no prefs, an empty database, no ads, the same dice), then the scene.</summary>
     public static void Fresh(int scene)
     {
         Register();
+        UnityEngine.Random.generator = new System.Random(7);
         Debug.writer = System.IO.TextWriter.Null;
         Engine.Reset();
         FirebaseDatabase.Reset();
@@ -281,7 +282,7 @@ public static class Scenes
         // Offline: bots walk a ring of flags; a fire zone and a wall stand in the arena.
         flag[] flags = Enumerable.Range(0, 8).Select(i => With<flag>(At(Obj("flag" + i), 12 * (float)Math.Sin(i * Math.PI / 4), 12 * (float)Math.Cos(i * Math.PI / 4)))).ToArray();
         for (int i = 0; i < 8; i++) { Trigger(flags[i].gameObject, 1); flags[i].next = flags[(i + 1) % 8].transform; flags[i].prev = flags[(i + 7) % 8].transform; }
-        With<fire>(At(Obj("fire", null, true, "Fire"), 8, 4)).gameObject.AddComponent<Collider>().radius = 2;
+        With<fire>(At(Obj("fire", null, true, "Fire"), 7, -7)).gameObject.AddComponent<Collider>().radius = 2;
         Trigger(At(Obj("wall", null, true, "wall"), -9, 3), 1.5f);
         for (int i = 0; i < 3; i++) Bot("bot" + i, arrows, spawns[0], flags[i * 3].gameObject, new Vector3(-10 + 10 * i, 0, 10));
     }

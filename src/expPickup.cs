@@ -27,5 +27,8 @@ public class expPickup : MonoBehaviour
         }
         used = true;
         firebaseSyncPlayers._fbsp.ExpDelete(gameObject.name);
+        // expDeleted destroys the first object of that name, which may be another item spawned at
+        // the same index meanwhile; this one goes in any case.
+        Destroy(gameObject);
     }
 }

@@ -123,7 +123,7 @@ namespace UnityEngine
             foreach (GameObject g in objects)
                 if (!g.destroyed && g.activeInHierarchy && !toDestroy.Contains(g))
                     foreach (Component c in g.components) if (c is Collider col && col.enabled) cols.Add(col);
-            var now = new HashSet<(Collider, Collider)>();
+            var now = new List<(Collider, Collider)>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)
                 {
