@@ -49,8 +49,8 @@ public class MatchTests
     public void SticksMoveAimAndShoot()
     {
         health h = Start(true);
-        var shots = new List<string>();
-        FirebaseDatabase.DefaultInstance.GetReference(Room("_arrow")).ChildAdded += (s, e) => shots.Add(e.Snapshot.Key);
+        var shots = new List<DataSnapshot>();
+        FirebaseDatabase.DefaultInstance.GetReference(Room("_arrow")).ChildAdded += (s, e) => shots.Add(e.Snapshot);
         Vector3 from = h.transform.position;
         Play.Do("stick left 1 0", "wait 0.5");
         Assert.Contains("\"r\":1", Db.Get(Room("_dyna/local")));
@@ -64,7 +64,7 @@ public class MatchTests
         Assert.False(h._controller.arrowGuide.activeSelf);
         GameObject shot = Play.Shown("arrow0(Clone)");
         Assert.True(shot.transform.position.z < h.transform.position.z - 1);
-        Assert.Single(shots);
+        Assert.All(new[] { "o", "x", "z", "py", "y", "r", "d", "s", "p", "i", "t" }, key => Assert.True(Assert.Single(shots).HasChild(key)));
         Assert.Equal("null", Db.Get(Room("_arrow")));
     }
 

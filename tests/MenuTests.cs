@@ -182,19 +182,20 @@ public class MenuTests
         Assert.Equal("null", Db.Get("created5v5/" + code));
         Assert.True(menu.team5vs5Ga.activeSelf);
 
-        // A member takes the host's side, and follows the host into the room.
+        // A member takes the host's side (side 1 while the host has not changed it), and follows
+        // the host into the room.
         Play.Fresh();
         Db.Use("matchdb-b301");
-        Db.Set("created5v5/kkkb3", "{\"chant123dfe456h\":2,\"9\":{\"n\":\"Host\",\"h\":0,\"t\":2}}");
+        Db.Set("created5v5/kkkb3", "{\"9\":{\"n\":\"Host\",\"h\":0,\"t\":1}}");
         menu = Play.The<menuManager>();
         Play.Do("type menuManager.teamInput kkkb3", "click menuManager JoinTeam", "wait 0.1");
         Assert.True(menu.team5ga.activeSelf);
-        Assert.True(menu.team2_5vs.activeSelf);
-        Assert.Equal("Host", menu.team5[5].text);
+        Assert.True(menu.team1_5vs.activeSelf);
+        Assert.Equal("Host", menu.team5[0].text);
         Db.Set("created5v5/kkkb3/asdlkjert542jj", "\"room42\"");
         Play.Do("wait 0.1");
         Assert.Equal("room42", PlayerPrefs.GetString("room"));
-        Assert.Contains("\"t\":2", Db.Get("o55/room42/" + PlayerPrefs.GetString("player")));
+        Assert.Contains("\"t\":1", Db.Get("o55/room42/" + PlayerPrefs.GetString("player")));
 
         Play.Fresh();
         Play.Do("click menuManager createTeam5vs5", "wait 1");
