@@ -25,7 +25,8 @@ public static class Commands
     /// <summary>Carries out one command and says what came of it; null after quit.</summary>
     public static string Run(string line)
     {
-        string[] w = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        // What follows " #" is a note.
+        string[] w = line.Split(" #")[0].Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0) return string.Empty;
         switch (w[0])
         {
@@ -36,7 +37,9 @@ public static class Commands
                     MethodInfo method = c == null ? null : c.GetType().GetMethods().FirstOrDefault(x => x.Name == m[0] && x.GetParameters().Length <= 1);
                     if (method == null) return "no active " + (w.Length > 1 ? w[1] : "TYPE") + " with a button method " + (m.Length > 0 ? m[0] : "METHOD");
                     ParameterInfo[] ps = method.GetParameters();
-                    object[] args = ps.Length == 0 ? null : new[] { Convert.ChangeType(m.Length > 1 ? m[1] : ps[0].ParameterType == typeof(string) ? "" : "0", ps[0].ParameterType, CultureInfo.InvariantCulture) };
+                    object[] args = null;
+                    try { if (ps.Length == 1) args = new[] { Convert.ChangeType(m.Length > 1 ? m[1] : ps[0].ParameterType == typeof(string) ? "" : "0", ps[0].ParameterType, CultureInfo.InvariantCulture) }; }
+                    catch (FormatException) { return m[0] + " takes a " + ps[0].ParameterType.Name; }
                     Engine.Do(() => method.Invoke(c, args));
                     Action also;
                     if (Scenes.alsoOnClick.TryGetValue(w[1] + "." + m[0], out also)) Engine.Do(also);
@@ -74,7 +77,7 @@ public static class Commands
                 Engine.Run(w.Length > 1 ? Number(w[1]) : 1);
                 return "time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture);
             case "show":
-                return Show(w.Length > 1 ? w[1] : string.Empty);
+                return Show(string.Join(" ", w.Skip(1)));
             case "db":
                 {
                     if (w.Length < 2) return "db get|set|rm PATH [JSON]";
