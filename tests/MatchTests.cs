@@ -13,7 +13,7 @@ public class MatchTests
     {
         Play.Fresh();
         Play.Do(offline ? "click menuManager offline" : "click menuManager searchRoom", "wait 1");
-        return Play.Shown("Player").GetComponent<health>();
+        return Play.Player();
     }
 
     static string Room(string part = "") { return PlayerPrefs.GetString("roomtype") + "/" + PlayerPrefs.GetString("room") + part; }
@@ -34,7 +34,7 @@ public class MatchTests
         PlayerPrefs.SetInt("hero", 2);
         PlayerPrefs.SetInt("heart", 2);
         Play.Do("click menuManager offline", "wait 1");
-        health h = Play.Shown("Player").GetComponent<health>();
+        health h = Play.Player();
         Assert.True(h.playerModels[2].activeSelf);
         Assert.Equal(2, h.GetComponent<Attacking>().selectedArrowIndex);
         Assert.Equal(new[] { "skill9", "skill14", "skill19" }, Enumerable.Range(0, 4).Select(i => h.skillStack.GetChild(i)).Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<UnityEngine.UI.Image>().sprite.name));
@@ -241,10 +241,7 @@ public class MatchTests
     [Fact]
     public void TeamMatchEndsAtThirtyWithCoinsBySide()
     {
-        Play.Fresh();
-        Db.Use("matchdb-az01");
-        Db.Set("o55/room7", "{\"search\":1," + string.Join(",", Enumerable.Range(1, 9).Select(i => "\"" + i + "\":{\"n\":\"P" + i + "\",\"h\":0,\"t\":" + (i <= 4 ? 1 : 2) + "}")) + "}");
-        Play.Do("click menuManager searchRoom5vs5", "wait 1");
+        Play.Team5v5();
         Assert.Equal(1, SceneManager.current);
         Assert.Equal(1, PlayerPrefs.GetInt("team"));
         scoreBoard board = Play.The<scoreBoard>();
@@ -276,20 +273,14 @@ public class MatchTests
         Assert.InRange(PlayerPrefs.GetInt("coin"), 300, 499);
     }
 
-    static void Kill(health h)
-    {
-        Engine.Do(() => h.enterArrow(1000, 0, 0, 0, string.Empty));
-        Play.Do("wait 1.1");
-    }
-
     [Fact]
     public void DeathOffersRevivesThenGameOver()
     {
         Play.Fresh();
         PlayerPrefs.SetInt("heart", 1);
         Play.Do("click menuManager searchRoom", "wait 1");
-        health h = Play.Shown("Player").GetComponent<health>();
-        Kill(h);
+        health h = Play.Player();
+        Play.Kill(h);
         Assert.True(h.resurrect.activeSelf && h.resHeart.activeSelf);
         Play.Do("click health heartResurrect");
         Assert.Equal(0, PlayerPrefs.GetInt("heart"));
@@ -297,7 +288,7 @@ public class MatchTests
         Assert.False(h.resurrect.activeSelf);
 
         PlayerPrefs.SetInt("coin", 150);
-        Kill(h);
+        Play.Kill(h);
         Assert.True(h.resVideo.activeSelf);
         Play.Do("click health coinResurrect");
         Assert.Equal(50, PlayerPrefs.GetInt("coin"));
@@ -306,7 +297,7 @@ public class MatchTests
         PlayerPrefs.SetInt("heart", 1);
         PlayerPrefs.SetString("best", "20");
         Db.Set(Room("_scores/" + PlayerPrefs.GetString("player") + "/s"), "1");
-        Kill(h);
+        Play.Kill(h);
         Assert.Equal("9", h.resurrect.GetComponent<ressurect>().timer.text);
         Play.Do("wait 11");
         Assert.True(h.GameOver.activeSelf);
@@ -315,7 +306,7 @@ public class MatchTests
         PlayerPrefs.SetInt("coin", 0);
         PlayerPrefs.SetInt("heart", 0);
         Engine.Do(() => h.reset());
-        Kill(h);
+        Play.Kill(h);
         Assert.True(h.GameOver.activeSelf);
         Assert.Equal("Best:20", h.bestTxt.text);
         Assert.Equal("Last:100", h.LastTxt.text);
@@ -328,7 +319,7 @@ public class MatchTests
         Play.Do("click health goToHome");
         Assert.Equal(0, SceneManager.current);
         Play.Do("click menuManager offline", "wait 0.1");
-        h = Play.Shown("Player").GetComponent<health>();
+        h = Play.Player();
         Play.Do("click health restart");
         Assert.Equal(1, SceneManager.current);
         Assert.True(h == null);
@@ -337,12 +328,8 @@ public class MatchTests
     [Fact]
     public void TeamPlayersReviveAfterFiveSecondsAndBattleEndsAtDeath()
     {
-        Play.Fresh();
-        Db.Use("matchdb-az01");
-        Db.Set("o55/room7", "{\"search\":1," + string.Join(",", Enumerable.Range(1, 9).Select(i => "\"" + i + "\":{\"n\":\"P" + i + "\",\"h\":0,\"t\":" + (i <= 4 ? 1 : 2) + "}")) + "}");
-        Play.Do("click menuManager searchRoom5vs5", "wait 1");
-        health h = Play.Shown("Player").GetComponent<health>();
-        Kill(h);
+        health h = Play.Team5v5();
+        Play.Kill(h);
         Assert.True(h.resurrect5.activeSelf);
         Assert.False(h.resurrect.activeSelf);
         Play.Do("wait 6");
@@ -353,8 +340,8 @@ public class MatchTests
         Db.Use("matchdb-ba01");
         Db.Set("battlebeginner/room3", "{\"search\":1,\"11\":{\"n\":\"Ann\",\"h\":3}}");
         Play.Do("click menuManager searchBattleRoom", "wait 11");
-        h = Play.Shown("Player").GetComponent<health>();
-        Kill(h);
+        h = Play.Player();
+        Play.Kill(h);
         Assert.True(h.GameOverBattle.activeSelf);
         Assert.False(h.resurrect.activeSelf);
         Assert.Equal("null", Db.Get(Room("/" + PlayerPrefs.GetString("player"))));

@@ -24,6 +24,31 @@ static class Play
     }
 
     public static GameObject Shown(string name) { return Engine.Objects().FirstOrDefault(g => g.name == name); }
+
+    public static health Player() { return Shown("Player").GetComponent<health>(); }
+
+    /// <summary>Room entries of n other players, the first team1 of them on side 1, the rest on side 2.</summary>
+    public static string Players(int n, int team1 = 0)
+    {
+        return string.Join(",", Enumerable.Range(1, n).Select(i => "\"" + i + "\":{\"n\":\"P" + i + "\",\"h\":0,\"t\":" + (i <= team1 ? 1 : 2) + "}"));
+    }
+
+    /// <summary>A public 5v5 match: four on side 1 and five on side 2 wait, so this player starts it on side 1.</summary>
+    public static health Team5v5()
+    {
+        Fresh();
+        Db.Use("matchdb-az01");
+        Db.Set("o55/room7", "{\"search\":1," + Players(9, 4) + "}");
+        Do("click menuManager searchRoom5vs5", "wait 1");
+        return Player();
+    }
+
+    /// <summary>A hit no one can survive, and the second the death takes.</summary>
+    public static void Kill(health h)
+    {
+        Engine.Do(() => h.enterArrow(1000, 0, 0, 0, string.Empty));
+        Do("wait 1.1");
+    }
 }
 
 static class Db

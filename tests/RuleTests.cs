@@ -16,12 +16,7 @@ public class RuleTests
         Play.Do("click menuManager offline", "wait 1");
         foreach (ai bot in Engine.Objects().Select(g => g.GetComponent<ai>()).Where(a => a != null)) Object.Destroy(bot.gameObject);
         Play.Do("wait 0.1");
-        return Play.Shown("Player").GetComponent<health>();
-    }
-
-    static string Players(int n, int team1 = 0)
-    {
-        return string.Join(",", Enumerable.Range(1, n).Select(i => "\"" + i + "\":{\"n\":\"P" + i + "\",\"h\":0,\"t\":" + (i <= team1 ? 1 : 2) + "}"));
+        return Play.Player();
     }
 
     [Fact]
@@ -114,9 +109,8 @@ public class RuleTests
         PlayerPrefs.SetInt("heart", 1);
         PlayerPrefs.SetInt("coin", 100);
         Play.Do("click menuManager searchRoom", "wait 1");
-        health h = Play.Shown("Player").GetComponent<health>();
-        Engine.Do(() => h.enterArrow(500, 0, 0, 0, string.Empty));
-        Play.Do("wait 1.1");
+        health h = Play.Player();
+        Play.Kill(h);
         Assert.True(h.resHeartAndVideo.activeSelf);
         Assert.False(h.resHeart.activeSelf || h.resVideo.activeSelf);
         ressurect countdown = h.resurrect.GetComponent<ressurect>();
@@ -144,10 +138,9 @@ public class RuleTests
         Advertisement.ready = true;
         Advertisement.result = ShowResult.Finished;
         Play.Do("click menuManager searchRoom", "wait 1");
-        health h = Play.Shown("Player").GetComponent<health>();
+        health h = Play.Player();
         Db.Set(PlayerPrefs.GetString("roomtype") + "/" + PlayerPrefs.GetString("room") + "_scores/" + PlayerPrefs.GetString("player") + "/s", "100");
-        Engine.Do(() => h.enterArrow(500, 0, 0, 0, string.Empty));
-        Play.Do("wait 1.1");
+        Play.Kill(h);
         int award = PlayerPrefs.GetInt("coin");
         Assert.InRange(award, 100, 199);
         Assert.True(h.GameOver.GetComponent<unityadGame>().btns.activeSelf);
@@ -192,7 +185,7 @@ public class RuleTests
     {
         Play.Fresh();
         Play.Do("click menuManager searchRoom", "wait 1");
-        health h = Play.Shown("Player").GetComponent<health>();
+        health h = Play.Player();
         bandwidthTest ping = Play.The<bandwidthTest>();
         FirebaseDatabase.answerDelay = 0.06f;
         Play.Do("wait 15");
@@ -210,7 +203,7 @@ public class RuleTests
     {
         Play.Fresh();
         Db.Use("matchdb-1d01");
-        Db.Set("room5vs5/abc1d", "{" + Players(5, 5) + "}");
+        Db.Set("room5vs5/abc1d", "{" + Play.Players(5, 5) + "}");
         Play.Do("type menuManager.roomInput abc1d", "click menuManager JoinRoom", "wait 0.1");
         menuManager menu = Play.The<menuManager>();
         Assert.Equal(2, menu.myTeam);
@@ -220,7 +213,7 @@ public class RuleTests
 
         Play.Fresh();
         Db.Use("matchdb-1d01");
-        Db.Set("room5vs5/abc1d", "{" + Players(10, 5) + "}");
+        Db.Set("room5vs5/abc1d", "{" + Play.Players(10, 5) + "}");
         Play.Do("type menuManager.roomInput abc1d", "click menuManager JoinRoom", "wait 0.1");
         Assert.True(Play.The<menuManager>().joinRoomAlert.activeSelf);
     }
@@ -241,7 +234,7 @@ public class RuleTests
     {
         Play.Fresh();
         Db.Use("matchdb-ba01");
-        Db.Set("battlebeginner/room3", "{\"search\":1," + Players(9) + "}");
+        Db.Set("battlebeginner/room3", "{\"search\":1," + Play.Players(9) + "}");
         Play.Do("click menuManager searchBattleRoom", "wait 1");
         Assert.Equal(1, SceneManager.current);
         Assert.Equal(1, PlayerPrefs.GetInt("battleBool"));
@@ -250,11 +243,7 @@ public class RuleTests
     [Fact]
     public void ArrowsSpareTheirOwnTeam()
     {
-        Play.Fresh();
-        Db.Use("matchdb-az01");
-        Db.Set("o55/room7", "{\"search\":1," + Players(9, 4) + "}");
-        Play.Do("click menuManager searchRoom5vs5", "wait 1");
-        health h = Play.Shown("Player").GetComponent<health>();
+        health h = Play.Team5v5();
         string room = "o55/" + PlayerPrefs.GetString("room") + "_arrow/";
         Vector3 at = h.transform.position;
         string shot = "{\"o\":\"7\",\"x\":\"" + at.x + "\",\"z\":\"" + (at.z - 3) + "\",\"py\":\"1\",\"y\":0,\"r\":1,\"d\":30,\"s\":\"8\",\"p\":6,\"i\":1,\"t\":";
