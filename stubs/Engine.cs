@@ -53,7 +53,7 @@ namespace UnityEngine
         public static void Do(Action action)
         {
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            Task.Factory.StartNew(() => Guard(action), CancellationToken.None, TaskCreationOptions.None, scheduler);
+            Post(action);
             scheduler.Drain();
         }
 
