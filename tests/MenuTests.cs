@@ -48,17 +48,19 @@ public class MenuTests
     public void ShopBuysWithCoinsAndSelectsOwnedHeroes()
     {
         Play.Fresh();
-        Play.Do("click coinCalc addCoin 600");
-        Assert.Contains("cointx: 600", Play.Do("show cointx"));
+        Play.Do("click coinCalc addCoin 500");
+        Assert.Contains("cointx: 500", Play.Do("show cointx"));
         Play.Do("click custom SelectHero 1");
-        Assert.Equal(100, PlayerPrefs.GetInt("coin"));
+        Assert.Equal(0, PlayerPrefs.GetInt("coin"));
         Assert.Equal(1, PlayerPrefs.GetInt("hero"));
         Assert.Contains("hero1 label: Selected", Play.Do("show hero1"));
         Play.Do("click custom SelectHero 2");
         Assert.Contains("hero2 label: Not enough", Play.Do("show hero2"));
         Assert.Equal(1, PlayerPrefs.GetInt("hero"));
-        Play.Do("click custom SelectHero 0", "click custom SelectHero 1");
-        Assert.Equal(100, PlayerPrefs.GetInt("coin"));
+        Play.Do("click custom SelectHero 0");
+        Assert.Equal(0, PlayerPrefs.GetInt("hero"));
+        Play.Do("click custom SelectHero 1");
+        Assert.Equal(0, PlayerPrefs.GetInt("coin"));
         Assert.Equal(1, PlayerPrefs.GetInt("hero"));
     }
 
@@ -282,7 +284,7 @@ public class MenuTests
         Debug.writer = log;
         Play.Do("click playManager fb", "click playManager gmai", "click playManager rateMe");
         Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(log.ToString(), "OpenURL https://").Count);
-        Play.Do("key Escape", "wait 0.5", "key Escape");
+        Play.Do("key Escape", "wait 0.5", "key Escape", "wait 0.5");
         Assert.False(Application.quitRequested);
         Play.Do("key Escape", "key Escape");
         Assert.True(Application.quitRequested);
