@@ -237,16 +237,15 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Nothing is drawn or heard here.</summary>
     public class ParticleSystem : Component
     {
-        public int played;
-        public void Play() { played++; }
+        public void Play() { }
     }
 
     public class AudioSource : Behaviour
     {
-        public int played;
-        public void Play() { played++; }
+        public void Play() { }
     }
 
     public class Camera : Behaviour
@@ -324,7 +323,7 @@ namespace UnityEngine
         public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), fields); }
     }
 
-    public enum KeyCode { None, Escape, Home, Menu, Space, Return }
+    public enum KeyCode { None, Escape, Home, Menu }
 
     public static class Input
     {
