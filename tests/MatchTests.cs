@@ -96,8 +96,7 @@ public class MatchTests
     [Fact]
     public void PickupsGiveExperienceOrHealthAndGoForEverybody()
     {
-        health h = Start(true);
-        foreach (ai bot in Engine.Objects().Select(g => g.GetComponent<ai>()).Where(a => a != null)) Object.Destroy(bot.gameObject);
+        health h = Play.OfflineAlone();
         for (int i = 0; i < 30 && !(Items().Any(p => p.isHealth) && Items().Any(p => !p.isHealth)); i++) Play.Do("wait 1");
         expPickup exp = Items().First(p => !p.isHealth), heal = Items().First(p => p.isHealth);
         string key = exp.name;

@@ -27,6 +27,17 @@ static class Play
 
     public static health Player() { return Shown("Player").GetComponent<health>(); }
 
+    /// <summary>An offline match with the saved hero, its bots taken away so that only the player acts.</summary>
+    public static health OfflineAlone(int hero = 0)
+    {
+        Fresh();
+        PlayerPrefs.SetInt("hero", hero);
+        Do("click menuManager offline", "wait 1");
+        foreach (ai bot in Engine.Objects().Select(g => g.GetComponent<ai>()).Where(a => a != null)) Object.Destroy(bot.gameObject);
+        Do("wait 0.1");
+        return Player();
+    }
+
     /// <summary>Room entries of n other players, the first team1 of them on side 1, the rest on side 2.</summary>
     public static string Players(int n, int team1 = 0)
     {

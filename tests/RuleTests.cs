@@ -9,20 +9,10 @@ using Xunit;
 /// <summary>The rules and branches the jobs rest on.</summary>
 public class RuleTests
 {
-    static health Offline(int hero = 0)
-    {
-        Play.Fresh();
-        PlayerPrefs.SetInt("hero", hero);
-        Play.Do("click menuManager offline", "wait 1");
-        foreach (ai bot in Engine.Objects().Select(g => g.GetComponent<ai>()).Where(a => a != null)) Object.Destroy(bot.gameObject);
-        Play.Do("wait 0.1");
-        return Play.Player();
-    }
-
     [Fact]
     public void ScoreboardSortsAndFollowsTheOwnRow()
     {
-        health h = Offline();
+        health h = Play.OfflineAlone();
         scoreBoard board = Play.The<scoreBoard>();
         Engine.Do(() => board.updateScoreBoard(new[] { "me", "a", "b" }, new[] { 3, 8, 5 }));
         Assert.Equal(new[] { "a", "b", "me" }, board.textsName.Take(3).Select(t => t.text));
@@ -36,7 +26,7 @@ public class RuleTests
     [Fact]
     public void TeamsWinAtThirtyOrWhenTheOtherSideIsGoneAfterTenSeconds()
     {
-        Offline();
+        Play.OfflineAlone();
         scoreBoard board = Play.The<scoreBoard>();
         PlayerPrefs.SetInt("team", 2);
         Engine.Do(() => board.updateScoreBoardTeam(new[] { 5, 29 }, new[] { 2, 1 }));
@@ -56,7 +46,7 @@ public class RuleTests
     [Fact]
     public void LevelsNeedThreeMoreEachAndStopAfterTwentyFive()
     {
-        health h = Offline();
+        health h = Play.OfflineAlone();
         var levels = new List<string>();
         Engine.Do(() => { for (int i = 0; i < 36; i++) { h.addExp(1); levels.Add(h.LevelTxt.text); } });
         Assert.Equal(9, levels.Count(l => l == string.Empty));
@@ -71,14 +61,14 @@ public class RuleTests
     [Fact]
     public void ArmorPushArmorFireArmorAndDoubleHealing()
     {
-        health h = Offline(1);
+        health h = Play.OfflineAlone(1);
         Engine.Do(() => h.enterArrow(20, 10, h.transform.position.x - 2, h.transform.position.z, "x"));
         Assert.Equal(83, h.healthCurrent);
         Assert.Equal(9, h.GetComponent<Rigidbody>().velocity.x, 3);
         Engine.Do(() => { h.EnterFire(); h.ExitFire(); });
         Assert.Equal(74, h.healthCurrent);
 
-        h = Offline(2);
+        h = Play.OfflineAlone(2);
         Engine.Do(() => h.EnterFire());
         Assert.Equal(94, h.healthCurrent);
         Play.Do("wait 1.1");
@@ -90,7 +80,7 @@ public class RuleTests
     [Fact]
     public void TheSkillChooserOffersOneOfEachBandAndNoEmptySkill()
     {
-        health h = Offline();
+        health h = Play.OfflineAlone();
         var offered = new HashSet<string>[] { new HashSet<string>(), new HashSet<string>(), new HashSet<string>() };
         for (int i = 0; i < 300; i++)
         {
@@ -120,7 +110,7 @@ public class RuleTests
     [Fact]
     public void CoinsCountUpInStepsOfFiveToTheAward()
     {
-        health h = Offline();
+        health h = Play.OfflineAlone();
         coinTo coins = h.ioCoins;
         h.GameOver.SetActive(true);
         Engine.Do(() => coins.toCoin(12));
