@@ -74,10 +74,15 @@ public static class Scenes
             Type t = f.FieldType;
             if (t == typeof(GameObject)) f.SetValue(c, Obj(f.Name, parent, false));
             else if (t == typeof(Sprite)) f.SetValue(c, new Sprite { name = f.Name });
-            else if (t == typeof(Button)) f.SetValue(c, With<Button>(Obj(f.Name, parent), b => b.image = b.gameObject.AddComponent<Image>()));
+            else if (t == typeof(Button)) f.SetValue(c, Btn(f.Name, parent));
             else if (t.Namespace == "UnityEngine.UI" || t == typeof(ParticleSystem) || t == typeof(AudioSource))
                 f.SetValue(c, typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(t).Invoke(Obj(f.Name, parent), null));
         }
+    }
+
+    static Button Btn(string name, GameObject parent)
+    {
+        return With<Button>(Obj(name, parent), b => b.image = b.gameObject.AddComponent<Image>());
     }
 
     static GameObject[] Objs(string name, GameObject parent, int n, bool active = false)
@@ -145,7 +150,7 @@ public static class Scenes
             c.cost = new[] { 0, 500, 1000, 2000 };
             c.btns = Enumerable.Range(0, 4).Select(i =>
             {
-                Button b = With<Button>(Obj("hero" + i, shop), x => x.image = x.gameObject.AddComponent<Image>());
+                Button b = Btn("hero" + i, shop);
                 With<Text>(Obj("hero" + i + " label", b.gameObject), t => t.text = "Select");
                 return b;
             }).ToArray();
