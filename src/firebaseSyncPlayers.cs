@@ -316,7 +316,9 @@ public class firebaseSyncPlayers : MonoBehaviour{
 					timeList.RemoveAt(index);
 					scoreList.RemoveAt(index);
 					nameList.RemoveAt(index);
-					teamList.RemoveAt(index);
+					if(index < teamList.Count){
+						teamList.RemoveAt(index);
+					}
 					if(teamPlay){
 						_scoreBoard.updateScoreBoardTeam(scoreList.ToArray(), teamList.ToArray());
 					}else{

@@ -223,7 +223,7 @@ public class menuManager : MonoBehaviour
             {
                 if (limitMaster < int.Parse("0" + PlayerPrefs.GetString("best")))
                 {
-                    lock1.SetActive(false); PlayerPrefs.SetString("arena", "master");
+                    lock1.SetActive(false); lock2.SetActive(false); PlayerPrefs.SetString("arena", "master");
                 }
                 else
                 {
@@ -562,9 +562,10 @@ public class menuManager : MonoBehaviour
                     {
                         if (!childs.Key.Contains("exp") && !childs.Key.Contains("scores") && !childs.Key.Contains("dyna") && !childs.Key.Contains("real"))
                         {
-                            // A room is joinable while it has at most ten child nodes, and one of
-                            // those can be the search flag.
-                            if (childs.ChildrenCount < 11)
+                            // Only rooms that still carry the search flag and have at most ten
+                            // child nodes are joinable. startBattle removes the flag so that a
+                            // started room stops taking players.
+                            if (childs.ChildrenCount < 11 && childs.HasChild("search"))
                             {
 
                                 PlayerPrefs.SetString("room", childs.Key.ToString());
@@ -843,9 +844,8 @@ public class menuManager : MonoBehaviour
         Debug.Log("ssdfsfsfsd");
         foreach (DataSnapshot snap in arg.Snapshot.Children)
         {
-            // Seeing the start marker sends this client into the game with its current team and
-            // clears the marker. The loop keeps running afterwards, and a marker node has no "t"
-            // child.
+            // Seeing the start marker sends this client into the game with its current team,
+            // clears the marker and leaves the loop.
             if (snap.Key == "asdlkjert542jj")
             {
                 PlayerPrefs.SetInt("team", myTeam);
@@ -854,6 +854,7 @@ public class menuManager : MonoBehaviour
                     ).Child("asdlkjert542jj").RemoveValueAsync();
                 startingGo.SetActive(true);
                 SceneManager.LoadScene(1);
+                break;
             }
             if (int.Parse(snap.Child("t").Value.ToString()) == 1)
             {

@@ -137,10 +137,13 @@ public class scoreBoard : MonoBehaviour {
             textsName[i].text = idlist[i];
             textsscores[i].text = scores[i] + "";
         }
-        // If the local player ranks seventh or lower, this index is past the six rows.
-        indexs[selfToleranceLevel].color = Color.yellow;
-        textsName[selfToleranceLevel].color = Color.yellow;
-        textsscores[selfToleranceLevel].color = Color.yellow;
+        // The own row is coloured only when it is one of the six.
+        if (selfToleranceLevel < 6)
+        {
+            indexs[selfToleranceLevel].color = Color.yellow;
+            textsName[selfToleranceLevel].color = Color.yellow;
+            textsscores[selfToleranceLevel].color = Color.yellow;
+        }
         selfIndex.text = (selfToleranceLevel + 1) + "";
         selfScore.text = scores[selfToleranceLevel] + "";
         PlayerPrefs.SetString("last", selfScore.text);

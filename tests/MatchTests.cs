@@ -262,10 +262,8 @@ public class MatchTests
         Play.Fresh();
         Db.Use("matchdb-ba01");
         Db.Set("battlebeginner/room3", "{\"search\":1,\"11\":{\"n\":\"Ann\",\"h\":3}}");
-        Play.Do("click menuManager searchBattleRoom", "wait 9");
-        // Ann's client writes its match record as it enters the match too.
-        Db.Set(Room("/11"), "{\"n\":\"Ann\",\"h\":3,\"t\":0}");
-        Play.Do("wait 2");
+        // Ann's lobby entry (no side) is what this match sees of her.
+        Play.Do("click menuManager searchBattleRoom", "wait 11");
         Assert.Equal(1, SceneManager.current);
         Play.Do("db rm " + Room("/11"), "wait 0.1");
         Assert.True(Play.The<scoreBoard>().YouWinBAttle.activeSelf);

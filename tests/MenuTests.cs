@@ -37,8 +37,10 @@ public class MenuTests
         Play.Do("click menuManager next");
         Assert.True(menu.lock2.activeSelf);
         Assert.Equal("master", PlayerPrefs.GetString("arena"));
+        Play.Do("click menuManager prev");
+        Assert.False(menu.lock2.activeSelf);
         PlayerPrefs.SetString("best", "3001");
-        Play.Do("click menuManager prev", "click menuManager next");
+        Play.Do("click menuManager next");
         Assert.Equal("god", PlayerPrefs.GetString("arena"));
         Play.Do("click menuManager prev", "click menuManager prev");
         Assert.Equal("beginner", PlayerPrefs.GetString("arena"));
@@ -155,10 +157,13 @@ public class MenuTests
         Assert.True(menu.room5ga.activeSelf);
         Assert.Equal("Host", menu.room5[0].text);
         Assert.Contains("\"t\":1", Db.Get("room5vs5/qwe8c/" + PlayerPrefs.GetString("player")));
+        StringWriter log = new StringWriter();
+        Debug.writer = log;
         Db.Set("room5vs5/qwe8c/asdlkjert542jj", "\"start\"");
         Play.Do("wait 0.1");
         Assert.Equal(1, SceneManager.current);
         Assert.Equal(1, PlayerPrefs.GetInt("team"));
+        Assert.DoesNotContain("Exception", log.ToString());
 
         Play.Fresh();
         Play.Do("click menuManager createRoom5vs5", "wait 1");

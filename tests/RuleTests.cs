@@ -21,6 +21,12 @@ public class RuleTests
         Assert.Equal(Color.yellow, board.textsscores[2].color);
         Assert.Equal(Color.white, board.textsscores[0].color);
         Assert.False(board.indexs[3].gameObject.activeSelf);
+
+        // Ranked eighth: no row is coloured, and the own rank and score still follow.
+        Engine.Do(() => board.updateScoreBoard(new[] { "me", "a", "b", "c", "d", "e", "f", "g" }, new[] { 1, 9, 9, 9, 9, 9, 9, 9 }));
+        Assert.Equal("8", board.selfIndex.text);
+        Assert.Equal("1", PlayerPrefs.GetString("last"));
+        Assert.DoesNotContain(Color.yellow, board.textsName.Select(t => t.color));
     }
 
     [Fact]
@@ -224,10 +230,13 @@ public class RuleTests
     {
         Play.Fresh();
         Db.Use("matchdb-ba01");
+        // A started battle (no search flag) takes no one.
+        Db.Set("battlebeginner/room2", "{" + Play.Players(10) + "}");
         Db.Set("battlebeginner/room3", "{\"search\":1," + Play.Players(9) + "}");
         Play.Do("click menuManager searchBattleRoom", "wait 1");
         Assert.Equal(1, SceneManager.current);
         Assert.Equal(1, PlayerPrefs.GetInt("battleBool"));
+        Assert.Equal("room3", PlayerPrefs.GetString("room"));
     }
 
     [Fact]
