@@ -65,17 +65,17 @@ public static class Scenes
         return With<Collider>(g, c => c.radius = radius);
     }
 
-    /// <summary>Gives each unset public field of a UI or panel type a fresh object under parent, named by the field.</summary>
-    static void Fill(Component c, GameObject parent)
+    /// <summary>Gives each unset public field of a UI or panel type (or only those named) a fresh object under parent, named by the field.</summary>
+    static void Fill(Component c, GameObject parent, params string[] only)
     {
         foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
-            if (f.GetValue(c) != null) continue;
+            if (f.GetValue(c) != null || (only.Length > 0 && !only.Contains(f.Name))) continue;
             Type t = f.FieldType;
             if (t == typeof(GameObject)) f.SetValue(c, Obj(f.Name, parent, false));
             else if (t == typeof(Sprite)) f.SetValue(c, new Sprite { name = f.Name });
             else if (t == typeof(Button)) f.SetValue(c, Btn(f.Name, parent));
-            else if (t.Namespace == "UnityEngine.UI" || t == typeof(ParticleSystem) || t == typeof(AudioSource))
+            else if ((t.Namespace == "UnityEngine.UI" && !t.IsArray) || t == typeof(ParticleSystem) || t == typeof(AudioSource))
                 f.SetValue(c, typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(t).Invoke(Obj(f.Name, parent), null));
         }
     }
@@ -118,16 +118,18 @@ public static class Scenes
             m.rooms = new[] { Obj("Begginer Arena", canvas), Obj("Master Arena", canvas, false), Obj("God Arena", canvas, false) };
             m.limitMaster = 1000;
             m.limitGod = 3000;
-            m.team5vs5 = Slots("team5vs5", canvas, out m.team5vs5OnlineImage);
-            m.battle = Slots("battle", canvas, out m.battleRoyaleImage);
-            m.team5 = Slots("team5", canvas, out m.createTeamImage);
-            m.room5 = Slots("room5", canvas, out m.CreateRoomImage);
-            Image[] unused;
-            m.team1 = Slots("team1", canvas, out unused);
-            m.team2 = Slots("team2", canvas, out unused);
-            m.team3 = Slots("team3", canvas, out unused);
             m.heroIcons = Enumerable.Range(0, 4).Select(i => new Sprite { name = "hero" + i }).ToArray();
         });
+        // Each search panel holds its slot row and its countdown or code text.
+        Fill(mm, canvas, "team5vs5Ga", "battleRoom", "room5ga", "team5ga");
+        mm.team5vs5 = Slots("team5vs5", mm.team5vs5Ga, out mm.team5vs5OnlineImage);
+        mm.battle = Slots("battle", mm.battleRoom, out mm.battleRoyaleImage);
+        mm.team5 = Slots("team5", mm.team5ga, out mm.createTeamImage);
+        mm.room5 = Slots("room5", mm.room5ga, out mm.CreateRoomImage);
+        Fill(mm, mm.team5vs5Ga, "teamTimeCounterTxts");
+        Fill(mm, mm.battleRoom, "battleTimeCounterTxts");
+        Fill(mm, mm.room5ga, "name5");
+        Fill(mm, mm.team5ga, "teamName");
         Fill(mm, canvas);
         mm.nameInp.onEndEdit = mm.inpValChanged;
 
@@ -143,10 +145,12 @@ public static class Scenes
             b.gameOver = null;
         });
 
-        Fill(With<coinCalc>(Obj("coins", canvas)), canvas);
+        coinCalc coins = With<coinCalc>(Obj("coins", canvas));
+        Fill(coins, canvas);
         GameObject shop = Obj("shop", canvas);
         custom cu = With<custom>(shop, c =>
         {
+            c.cointTxt = coins.cointx;
             c.cost = new[] { 0, 500, 1000, 2000 };
             c.btns = Enumerable.Range(0, 4).Select(i =>
             {
@@ -219,9 +223,12 @@ public static class Scenes
             x.GameOverBattle = Obj("GameOverBattle", ui, false);
             x.resurrect = Obj("resurrect", ui, false);
             x.resurrect5 = Obj("resurrect5", ui, false);
+            x.closeOver = Obj("closeOver", ui, false);
+            x.closeOverRestart = Obj("closeOverRestart", x.closeOver);
         });
         control.animator = heroes[0];
         control.rotationTarget = model.transform;
+        Fill(h, h.resurrect, "resHeart", "resVideo", "resHeartAndVideo");
         Fill(h, ui);
         h.xpBar.maxValue = 10;
 
@@ -302,7 +309,7 @@ public static class Scenes
         anim.gameObject.SetActive(true);
         playerWrite pw = With<playerWrite>(bot, p => { p._anom = anim; p.playerModels = new[] { anim.gameObject }; p.healthBarLines = Objs("line", bot, 7); p.lookRot = anim.transform; });
         Fill(pw, bot);
-        With<health>(bot, x => { x.healthMax = x.healthCurrent = 100; x.spawnPoint = spawn; x.playerAnimator = anim; x.healthBar = pw.healthBar; x.healthBarLines = pw.healthBarLines; x.playerName = pw.playerName; });
+        With<health>(bot, x => { x.healthMax = x.healthCurrent = 100; x.spawnPoint = spawn; x.playerAnimator = anim; x.healthBar = pw.healthBar; x.healthBarFill = pw.healthBarFill; x.healthBarLines = pw.healthBarLines; x.playerName = pw.playerName; });
         With<Attacking>(bot, a => { a.arrows = arrows; a.firePos = new[] { At(Obj("firePos", anim.gameObject), 0, 1.2f, 1).transform }; a.animator = anim; });
         ai brain = With<ai>(bot, a => { a._control = pw; a.player = anim.gameObject; a.goTrans = firstFlag; });
         GameObject sensor = Obj("sensor", bot);

@@ -282,7 +282,7 @@ public class MatchTests
         Play.Do("click health heartResurrect");
         Assert.Equal(0, PlayerPrefs.GetInt("heart"));
         Assert.Equal(100, h.healthCurrent);
-        Assert.False(h.resurrect.activeSelf);
+        Assert.False(h.resurrect.activeSelf || h.resHeart.activeInHierarchy);
 
         PlayerPrefs.SetInt("coin", 150);
         Play.Kill(h);
@@ -350,8 +350,14 @@ public class MatchTests
         health h = Start(false);
         string me = PlayerPrefs.GetString("player");
         Play.Do("key Home");
-        Assert.True(h.closeOver.activeSelf);
+        Assert.True(h.closeOver.activeSelf && h.closeOverRestart.activeInHierarchy);
         Assert.Equal("null", Db.Get(Room("/" + me)));
         Assert.Equal("null", Db.Get("players/" + me));
+
+        // A team match closes with no restart.
+        h = Play.Team5v5();
+        Play.Do("key Home");
+        Assert.True(h.closeOver.activeSelf);
+        Assert.False(h.closeOverRestart.activeSelf);
     }
 }

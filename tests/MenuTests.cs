@@ -55,6 +55,7 @@ public class MenuTests
         Play.Do("click custom SelectHero 1");
         Assert.Equal(0, PlayerPrefs.GetInt("coin"));
         Assert.Equal(1, PlayerPrefs.GetInt("hero"));
+        Assert.Contains("cointx: 0", Play.Do("show cointx"));
         Assert.Contains("hero1 label: Selected", Play.Do("show hero1"));
         Play.Do("click custom SelectHero 2");
         Assert.Contains("hero2 label: Not enough", Play.Do("show hero2"));
@@ -102,8 +103,11 @@ public class MenuTests
         Assert.Equal(PlayerPrefs.GetString("playerName"), menu.team5vs5[5].text);
         Assert.Equal(new Color(0, 1, 0.9f), menu.team5vs5[5].transform.parent.GetComponent<UnityEngine.UI.Image>().color);
         Assert.StartsWith("Starting in:", menu.teamTimeCounterTxts.text);
+        StringWriter log = new StringWriter();
+        Debug.writer = log;
         Play.Do("wait 10");
         Assert.Equal(1, SceneManager.current);
+        Assert.DoesNotContain("Exception", log.ToString());
         Assert.Equal(1, PlayerPrefs.GetInt("team5Bool"));
         Assert.Equal(2, PlayerPrefs.GetInt("team"));
         Assert.DoesNotContain("search", Db.Get("o55/room7"));
@@ -222,6 +226,7 @@ public class MenuTests
         Assert.Contains("\"" + id + "\"", Db.Get(room));
         Play.Do("click menuManager cancelBattle", "wait 12");
         Assert.False(menu.battleRoom.activeSelf);
+        Assert.Equal(string.Empty, Play.Do("show battle"));
         Assert.DoesNotContain("\"" + id + "\"", Db.Get(room));
         Assert.Equal("null", Db.Get("players/" + id));
         Assert.False(FirebaseDatabase.DefaultInstance.online);
