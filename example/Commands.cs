@@ -13,7 +13,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Commands
 {
-    public const string help = "click TYPE METHOD [ARG] | type TYPE.FIELD TEXT | key NAME | stick left|right X Y | wait SECONDS | show [WORD] | db get|set|rm PATH [JSON] | quit";
+    public const string help = "click TYPE METHOD [ARG] | type TYPE.FIELD TEXT | key NAME | stick left|right X Y | wait SECONDS | show [WORD] | db get|set|rm PATH [JSON] | net on|off | net delay SECONDS | quit";
 
     static MonoBehaviour Find(string type)
     {
@@ -90,6 +90,12 @@ public static class Commands
                     else return "db get|set|rm PATH [JSON]";
                     return w[1] == "get" ? answer : "done";
                 }
+            case "net":
+                if (w.Length == 2 && (w[1] == "on" || w[1] == "off"))
+                    Application.internetReachability = w[1] == "on" ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+                else if (w.Length == 3 && w[1] == "delay") FirebaseDatabase.answerDelay = Number(w[2]);
+                else return "net on|off | net delay SECONDS";
+                return "net " + string.Join(" ", w.Skip(1));
             case "quit":
                 PlayerPrefs.Save();
                 return null;
