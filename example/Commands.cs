@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using Firebase.Database;
+using Firebase.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -84,7 +85,7 @@ public static class Commands
                     string[] pj = w.Length > 2 ? w[2].Split(' ', 2) : new[] { string.Empty };
                     DatabaseReference r = FirebaseDatabase.DefaultInstance.RootReference.Child(pj[0]);
                     string answer = "no answer";
-                    if (w[1] == "get") Engine.Do(() => r.GetValueAsync().ContinueWith(t => answer = t.Result.GetRawJsonValue()));
+                    if (w[1] == "get") Engine.Do(() => r.GetValueAsync().ContinueWithOnMainThread(t => answer = t.Result.GetRawJsonValue()));
                     else if (w[1] == "set" && pj.Length == 2) Engine.Do(() => r.SetRawJsonValueAsync(pj[1]));
                     else if (w[1] == "rm") Engine.Do(() => r.RemoveValueAsync());
                     else return "db get|set|rm PATH [JSON]";

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Firebase.Database;
+using Firebase.Extensions;
 using Firebase.Unity.Editor;
 using UnityEngine.UI;
 
@@ -136,7 +137,7 @@ public class bandwidthTest : MonoBehaviour {
     public void checkOnlineDB0()
     {
         Invoke("nextDataBase", 1);
-        FirebaseDatabase.DefaultInstance.GetReference("players").GetValueAsync().ContinueWith(task =>
+        FirebaseDatabase.DefaultInstance.GetReference("players").GetValueAsync().ContinueWithOnMainThread(task =>
         {
             // The continuation may finish after another shard was picked; checking the flag keeps
             // the first chosen shard.
@@ -180,7 +181,7 @@ public class bandwidthTest : MonoBehaviour {
         }
         Invoke("nextDataBase", 1);
 
-        FirebaseDatabase.DefaultInstance.GetReference("players").GetValueAsync().ContinueWith(task =>
+        FirebaseDatabase.DefaultInstance.GetReference("players").GetValueAsync().ContinueWithOnMainThread(task =>
         {
             if (dbFoundedbool)
             {
@@ -222,7 +223,7 @@ public class bandwidthTest : MonoBehaviour {
         }
         Invoke("nextDataBase", 3);
 
-        FirebaseDatabase.DefaultInstance.GetReference("players").GetValueAsync().ContinueWith(task =>
+        FirebaseDatabase.DefaultInstance.GetReference("players").GetValueAsync().ContinueWithOnMainThread(task =>
         {
             if (dbFoundedbool)
             {
@@ -264,7 +265,7 @@ public class bandwidthTest : MonoBehaviour {
         }
         Invoke("nextDataBase", 3);
 
-        FirebaseDatabase.DefaultInstance.GetReference("players").GetValueAsync().ContinueWith(task =>
+        FirebaseDatabase.DefaultInstance.GetReference("players").GetValueAsync().ContinueWithOnMainThread(task =>
         {
             if (dbFoundedbool)
             {
@@ -412,7 +413,7 @@ public class bandwidthTest : MonoBehaviour {
         lastTime = Time.time;
         int rand = Random.Range(123, 1000000);
         reference.Child(rand + "").SetValueAsync(1);
-        FirebaseDatabase.DefaultInstance.GetReference(rand + "").GetValueAsync().ContinueWith(task =>
+        FirebaseDatabase.DefaultInstance.GetReference(rand + "").GetValueAsync().ContinueWithOnMainThread(task =>
         {
             if (task.IsFaulted)
             {

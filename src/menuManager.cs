@@ -1,5 +1,6 @@
 using Firebase;
 using Firebase.Database;
+using Firebase.Extensions;
 using Firebase.Unity.Editor;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -257,9 +258,8 @@ public class menuManager : MonoBehaviour
             PlayerPrefs.SetString("roomtype", "io" + PlayerPrefs.GetString("arena"));
             PlayerPrefs.SetString("room", "room1");
             string rtype = "io" + PlayerPrefs.GetString("arena");
-            // ContinueWith may run the callback off Unity's main thread, and the scene and UI
-            // calls below run inside it.
-            FirebaseDatabase.DefaultInstance.GetReference(rtype).GetValueAsync().ContinueWith(task => {
+            // The callback runs on Unity's main thread, where the scene and UI calls below belong.
+            FirebaseDatabase.DefaultInstance.GetReference(rtype).GetValueAsync().ContinueWithOnMainThread(task => {
                if (task.IsFaulted)
                {
                }
@@ -334,7 +334,7 @@ public class menuManager : MonoBehaviour
             PlayerPrefs.SetString("roomtype", "o55");
             PlayerPrefs.SetString("room", "room1");
             string rtype = "o55";
-            FirebaseDatabase.DefaultInstance.GetReference(rtype).GetValueAsync().ContinueWith(task => {
+            FirebaseDatabase.DefaultInstance.GetReference(rtype).GetValueAsync().ContinueWithOnMainThread(task => {
                 if (task.IsFaulted)
                 {
                 }
@@ -551,7 +551,7 @@ public class menuManager : MonoBehaviour
             PlayerPrefs.SetString("roomtype", "battle" + PlayerPrefs.GetString("arena"));
             PlayerPrefs.SetString("room", "room1");
             string rtype = "battle" + PlayerPrefs.GetString("arena");
-            FirebaseDatabase.DefaultInstance.GetReference(rtype).GetValueAsync().ContinueWith(task => {
+            FirebaseDatabase.DefaultInstance.GetReference(rtype).GetValueAsync().ContinueWithOnMainThread(task => {
                 if (task.IsFaulted)
                 {
                 }
@@ -984,7 +984,7 @@ public class menuManager : MonoBehaviour
             FirebaseDatabase.DefaultInstance.GoOnline();
             // The typed code is lowercased before lookup because generated codes are lowercase
             // letters plus the URL characters.
-            FirebaseDatabase.DefaultInstance.GetReference("room5vs5").Child(roomInput.text.ToString().ToLower()).GetValueAsync().ContinueWith(task =>
+            FirebaseDatabase.DefaultInstance.GetReference("room5vs5").Child(roomInput.text.ToString().ToLower()).GetValueAsync().ContinueWithOnMainThread(task =>
             {
                 if (task.IsFaulted)
                 {
@@ -1078,7 +1078,7 @@ public class menuManager : MonoBehaviour
             }
             else return;
             FirebaseDatabase.DefaultInstance.GoOnline();
-            FirebaseDatabase.DefaultInstance.GetReference("created5v5").Child(teamInput.text.ToString().ToLower()).GetValueAsync().ContinueWith(task =>
+            FirebaseDatabase.DefaultInstance.GetReference("created5v5").Child(teamInput.text.ToString().ToLower()).GetValueAsync().ContinueWithOnMainThread(task =>
             {
                 if (task.IsFaulted)
                 {
@@ -1170,7 +1170,7 @@ public class menuManager : MonoBehaviour
     }
     public void startTeam()
     {
-        FirebaseDatabase.DefaultInstance.GetReference("o55").GetValueAsync().ContinueWith(task =>
+        FirebaseDatabase.DefaultInstance.GetReference("o55").GetValueAsync().ContinueWithOnMainThread(task =>
         {
             if (task.IsFaulted)
             {

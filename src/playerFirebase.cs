@@ -93,15 +93,10 @@ public class playerFirebase : MonoBehaviour {
 	}
 	public void deadS(int score, string ownerId){
 		FirebaseDatabase.DefaultInstance
-			.GetReference(roomtype).Child(roomname+"_scores").Child(ownerId)
-			.GetValueAsync().ContinueWith(task => {
-				if (task.IsFaulted) {
-				}else if (task.IsCompleted) {
-					DataSnapshot snapshot = task.Result;
-					score += int.Parse(snapshot.Child("s").Value.ToString());
-					reference.Child(roomtype).Child(roomname+"_scores").Child(ownerId).Child("s").SetValueAsync(score);
-
-				}
+			.GetReference(roomtype).Child(roomname+"_scores").Child(ownerId).Child("s")
+			.RunTransaction(mutableData => {
+					mutableData.Value = score + int.Parse("0" + mutableData.Value);
+					return TransactionResult.Success(mutableData);
 			});
 	}
 

@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine's player loop and scene loading (UnityEngine, UnityEngine.SceneManagement):
 // lifecycle calls by name (Awake, OnEnable, Start, Update, OnTrigger*), Invoke timers, rigidbody motion and
 // trigger overlaps, destruction at the end of the frame, scenes built by code registered under an index,
-// and a task scheduler on which the scripts' task continuations run, in order, on the loop's own thread.
+// and a task scheduler that runs the script callbacks, in order, on the loop's thread. As in Unity, a task
+// continuation goes to the thread pool unless it asks for the main thread, and main-thread-only members
+// throw on any other thread.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,6 +27,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static readonly LoopScheduler scheduler = new LoopScheduler();
         static long sequence;
+        static Thread main;
         internal static bool loading;
         internal static int? sceneToLoad;
         static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
@@ -52,6 +55,7 @@ namespace UnityEngine
         /// <summary>Runs the action on the loop, as a script callback, with all that it queues.</summary>
         public static void Do(Action action)
         {
+            main = Thread.CurrentThread;
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Post(action);
             scheduler.Drain();
@@ -61,7 +65,19 @@ namespace UnityEngine
         public static void Post(Action action, float delay = 0)
         {
             if (delay > 0) timers.Add(new KeyValuePair<float, Action>(Time.time + delay, action));
-            else Task.Factory.StartNew(() => Guard(action), CancellationToken.None, TaskCreationOptions.None, scheduler);
+            else Task.Factory.StartNew(() => Guard(action), CancellationToken.None, TaskCreationOptions.HideScheduler, scheduler);
+        }
+
+        /// <summary>Runs the continuation on the loop, after what is queued already.</summary>
+        internal static Task OnLoop<T>(Task<T> task, Action<Task<T>> continuation)
+        {
+            return task.ContinueWith(continuation, CancellationToken.None, TaskContinuationOptions.HideScheduler, scheduler);
+        }
+
+        /// <summary>What Unity does when a main-thread-only member is called from another thread.</summary>
+        internal static void MainThreadOnly(string member)
+        {
+            if (main != null && Thread.CurrentThread != main) throw new InvalidOperationException(member + " can only be called from the main thread.");
         }
 
         static void Guard(Action action)
@@ -302,6 +318,7 @@ namespace UnityEngine
         /// <summary>Host side: a fresh process state, for a test: no scene, no timers, time at 0.</summary>
         public static void Reset()
         {
+            main = Thread.CurrentThread;
             foreach (GameObject g in objects.ToArray()) Kill(g);
             objects.Clear(); invokes.Clear(); timers.Clear(); touching.Clear(); toDestroy.Clear(); pressed.Clear();
             sceneToLoad = null;
@@ -326,6 +343,6 @@ namespace UnityEngine.SceneManagement
         public static int current = -1;
 
         /// <summary>At the end of the frame every object of the scene goes and the scene under that index is built.</summary>
-        public static void LoadScene(int sceneBuildIndex) { Engine.sceneToLoad = sceneBuildIndex; }
+        public static void LoadScene(int sceneBuildIndex) { Engine.MainThreadOnly("LoadScene"); Engine.sceneToLoad = sceneBuildIndex; }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Firebase Realtime Database (namespaces Firebase, Firebase.Database, Firebase.Unity.Editor):
+// Stand-in for Firebase Realtime Database (namespaces Firebase, Firebase.Database, Firebase.Unity.Editor,
+// Firebase.Extensions):
 // the game's server can't be had here, so each database is a tree of values in this process's memory,
 // named by the first label of its URL's host. Listeners get their events on the engine's loop, in the order
 // of the writes, each with the snapshot of its write. Other devices are played by writing into it.
@@ -16,6 +17,14 @@ namespace Firebase
     {
         public static FirebaseApp DefaultInstance { get; } = new FirebaseApp();
         internal string databaseUrl = string.Empty;
+    }
+}
+
+namespace Firebase.Extensions
+{
+    public static class TaskExtension
+    {
+        public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation) { return Engine.OnLoop(task, continuation); }
     }
 }
 
@@ -233,6 +242,17 @@ namespace Firebase.Database
         }
     }
 
+    public class MutableData
+    {
+        public object Value { get; set; }
+    }
+
+    public class TransactionResult
+    {
+        internal bool success;
+        public static TransactionResult Success(MutableData resultData) { return new TransactionResult { success = true }; }
+    }
+
     public class DatabaseReference
     {
         readonly FirebaseDatabase db;
@@ -255,6 +275,19 @@ namespace Firebase.Database
         {
             var answer = new TaskCompletionSource<DataSnapshot>();
             Engine.Post(() => answer.SetResult(new DataSnapshot(Key, FirebaseDatabase.Get(db.root, path))), FirebaseDatabase.answerDelay);
+            return answer.Task;
+        }
+
+        /// <summary>Reads, changes and writes the value in one step on the loop, so no other write comes between.</summary>
+        public Task<DataSnapshot> RunTransaction(Func<MutableData, TransactionResult> transaction)
+        {
+            var answer = new TaskCompletionSource<DataSnapshot>();
+            Engine.Post(() =>
+            {
+                MutableData data = new MutableData { Value = new DataSnapshot(Key, FirebaseDatabase.Get(db.root, path)).Value };
+                if (transaction(data).success) db.Write(path, FirebaseDatabase.Normalize(data.Value));
+                answer.SetResult(new DataSnapshot(Key, FirebaseDatabase.Get(db.root, path)));
+            }, FirebaseDatabase.answerDelay);
             return answer.Task;
         }
 

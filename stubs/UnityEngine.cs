@@ -67,6 +67,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            Engine.MainThreadOnly("SetActive");
             if (active == value) return;
             bool was = activeInHierarchy;
             active = value;
@@ -267,8 +268,8 @@ namespace UnityEngine
     public static class Random
     {
         public static System.Random generator = new System.Random();
-        public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
+        public static int Range(int min, int max) { Engine.MainThreadOnly("Range"); return max <= min ? min : generator.Next(min, max); }
+        public static float Range(float min, float max) { Engine.MainThreadOnly("Range"); return min + (float)generator.NextDouble() * (max - min); }
     }
 
     public static class Debug
@@ -282,7 +283,8 @@ namespace UnityEngine
     /// <summary>Typed as in Unity: GetInt of a key saved with SetString gives the default.</summary>
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static readonly Dictionary<string, object> stored = new Dictionary<string, object>();
+        static Dictionary<string, object> values { get { Engine.MainThreadOnly("PlayerPrefs"); return stored; } }
         /// <summary>Where Save keeps them between runs; none keeps them in memory only.</summary>
         static string file;
 

@@ -235,6 +235,10 @@ public class MatchTests
         Shoot("77", h.transform.position.x, h.transform.position.z - 3, 0, 200);
         Play.Do("wait 0.5");
         Assert.Contains("\"s\":3", Db.Get(Room("_scores/77")));
+        // Two kills by 77 reported at once, as by two clients: both count.
+        Engine.Do(() => { h._playerFirebase.deadS(1, "77"); h._playerFirebase.deadS(1, "77"); });
+        Play.Do("wait 0.1");
+        Assert.Contains("\"s\":5", Db.Get(Room("_scores/77")));
     }
 
     [Fact]
