@@ -462,6 +462,9 @@ public class bandwidthTest : MonoBehaviour {
                 }
                 else
                 {
+                    pingStatusImage[0].SetActive(false);
+                    pingStatusImage[1].SetActive(false);
+                    pingStatusImage[2].SetActive(false);
                     if (!InGamePlay)
                     {
                         inMenuPingHigh.SetActive(true);

@@ -77,6 +77,7 @@ public class menuManager : MonoBehaviour
     public int roomMateCounter;
     bool host;
     bool inRoom;
+    System.Action unlisten;
     string functionName;
     public bandwidthTest _bandwidth;
     public int startIn20 = 20;
@@ -113,13 +114,36 @@ public class menuManager : MonoBehaviour
     {
         deletePlayerUnique();
     }
+    void OnDestroy()
+    {
+        stopListening();
+    }
+    /// <summary>
+    /// Subscribes to a room node and keeps that reference, so the handler can be removed from the
+    /// same one when the search is left or the menu goes.
+    /// </summary>
+    void listen(DatabaseReference room, System.EventHandler<ValueChangedEventArgs> handler)
+    {
+        room.ValueChanged += handler;
+        unlisten += () => room.ValueChanged -= handler;
+    }
+    void stopListening()
+    {
+        if (unlisten != null)
+        {
+            unlisten();
+            unlisten = null;
+        }
+    }
     /// <summary>
     /// Leaves matchmaking: removes this player's entries, hides the search panels, drops pending
     /// writes and goes offline. A host skips the removals here, and cancelRoom and cancelTeam
-    /// delete its whole room first. Timers are always cancelled and the team is reset.
+    /// delete its whole room first. Room listeners and timers are always stopped and the team is
+    /// reset.
     /// </summary>
     public void deletePlayerUnique()
     {
+        stopListening();
         if (host)
         {
             
@@ -424,7 +448,7 @@ public class menuManager : MonoBehaviour
         var room = PlayerPrefs.GetString("room");
         var roomtype = PlayerPrefs.GetString("roomtype");
         var player = PlayerPrefs.GetString("player");
-        FirebaseDatabase.DefaultInstance.GetReference(roomtype).Child(room).ValueChanged += eventAdded5vs5;
+        listen(FirebaseDatabase.DefaultInstance.GetReference(roomtype).Child(room), eventAdded5vs5);
         myTeam = teami;
         team com = new team(teami, PlayerPrefs.GetString("playerName"), PlayerPrefs.GetInt("hero"));
         var data = JsonUtility.ToJson(com);
@@ -601,7 +625,7 @@ public class menuManager : MonoBehaviour
         var room = PlayerPrefs.GetString("room");
         var roomtype = PlayerPrefs.GetString("roomtype");
         var player = PlayerPrefs.GetString("player");
-        FirebaseDatabase.DefaultInstance.GetReference(roomtype).Child(room).ValueChanged += eventAddedBattle;
+        listen(FirebaseDatabase.DefaultInstance.GetReference(roomtype).Child(room), eventAddedBattle);
         battleClass btclass = new battleClass( PlayerPrefs.GetString("playerName"), PlayerPrefs.GetInt("hero"));
         var data = JsonUtility.ToJson(btclass);
         reference.Child(roomtype).Child(room).Child(player).SetRawJsonValueAsync(data);
@@ -711,7 +735,7 @@ public class menuManager : MonoBehaviour
             var room = PlayerPrefs.GetString("room");
             var roomtype = PlayerPrefs.GetString("roomtype");
             var player = PlayerPrefs.GetString("player");
-            FirebaseDatabase.DefaultInstance.GetReference(roomtype).Child(room).ValueChanged += eventAddedTeam5vs5;
+            listen(FirebaseDatabase.DefaultInstance.GetReference(roomtype).Child(room), eventAddedTeam5vs5);
             team com = new team(1, PlayerPrefs.GetString("playerName"), PlayerPrefs.GetInt("hero"));
             var data = JsonUtility.ToJson(com);
             reference.Child(roomtype).Child(room).Child(player).SetRawJsonValueAsync(data);
@@ -741,9 +765,10 @@ public class menuManager : MonoBehaviour
         {
             // The host's start writes this key with the matchmaking room name. Every member then
             // moves to the public five-versus-five pool under that room, keeping its current team,
-            // and the loop stops.
+            // where no one is host, and the loop stops.
             if (snap.Key== "asdlkjert542jj")
             {
+                host = false;
                 PlayerPrefs.SetString("roomtype", "o55");
                 PlayerPrefs.SetString("room", snap.Value.ToString());
                 team5ga.SetActive(false);
@@ -822,7 +847,7 @@ public class menuManager : MonoBehaviour
             var room = PlayerPrefs.GetString("room");
             var roomtype = PlayerPrefs.GetString("roomtype");
             var player = PlayerPrefs.GetString("player");
-            FirebaseDatabase.DefaultInstance.GetReference(roomtype).Child(room).ValueChanged += eventAddedRoom5vs5;
+            listen(FirebaseDatabase.DefaultInstance.GetReference(roomtype).Child(room), eventAddedRoom5vs5);
             team com = new team(1, PlayerPrefs.GetString("playerName"), PlayerPrefs.GetInt("hero"));
             myTeam = 1;
             var data = JsonUtility.ToJson(com);
@@ -970,13 +995,13 @@ public class menuManager : MonoBehaviour
         {
             joinRoom.SetActive(false);
             searchR.SetActive(true);
-            // The last two characters of the code select the database the room was created on. Any
-            // other suffix keeps the current reference and URL.
-            if (roomInput.text.EndsWith("1d"))
+            // The last two characters of the code, in either case, select the database the room was
+            // created on. Any other suffix keeps the current reference and URL.
+            if (roomInput.text.ToLower().EndsWith("1d"))
             {
                 FirebaseEditorExtensions.SetEditorDatabaseUrl(FirebaseApp.DefaultInstance, "https://matchdb-1d01.example/");
                 reference = FirebaseDatabase.DefaultInstance.RootReference;
-            }else if (roomInput.text.EndsWith("8c"))
+            }else if (roomInput.text.ToLower().EndsWith("8c"))
             {
                 FirebaseEditorExtensions.SetEditorDatabaseUrl(FirebaseApp.DefaultInstance, "https://matchdb-8c01.example/");
                 reference = FirebaseDatabase.DefaultInstance.RootReference;
@@ -988,6 +1013,8 @@ public class menuManager : MonoBehaviour
             {
                 if (task.IsFaulted)
                 {
+                    searchR.SetActive(false);
+                    joinRoom.SetActive(true);
                 }
                 else if (task.IsCompleted)
                 {
@@ -1012,7 +1039,7 @@ public class menuManager : MonoBehaviour
                         }
                         name5.text ="id: "+ snapshot.Key;
                         PlayerPrefs.SetString("room", snapshot.Key);
-                        FirebaseDatabase.DefaultInstance.GetReference("room5vs5").Child(PlayerPrefs.GetString("room")).ValueChanged += eventAddedRoom5vs5;
+                        listen(FirebaseDatabase.DefaultInstance.GetReference("room5vs5").Child(PlayerPrefs.GetString("room")), eventAddedRoom5vs5);
                         team com = new team(myTeam, PlayerPrefs.GetString("playerName"), PlayerPrefs.GetInt("hero"));
                         var data = JsonUtility.ToJson(com);
                         // A joining player gets a fresh random numeric key in [100, 100000) and
@@ -1059,29 +1086,37 @@ public class menuManager : MonoBehaviour
         {
             joinTeam.SetActive(false);
             searchR.SetActive(true);
-            // Unlike JoinRoom, an unrecognised suffix returns here, leaving joinTeam hidden and
-            // searchR showing.
-            if (teamInput.text.EndsWith("az"))
+            // Unlike JoinRoom, an unrecognised suffix returns here, showing joinTeam again with its
+            // alert.
+            if (teamInput.text.ToLower().EndsWith("az"))
             {
                 FirebaseEditorExtensions.SetEditorDatabaseUrl(FirebaseApp.DefaultInstance, "https://matchdb-az01.example/");
                 reference = FirebaseDatabase.DefaultInstance.RootReference;
             }
-            else if (teamInput.text.EndsWith("b3"))
+            else if (teamInput.text.ToLower().EndsWith("b3"))
             {
                 FirebaseEditorExtensions.SetEditorDatabaseUrl(FirebaseApp.DefaultInstance, "https://matchdb-b301.example/");
                 reference = FirebaseDatabase.DefaultInstance.RootReference;
             }
-            else if (teamInput.text.EndsWith("bt"))
+            else if (teamInput.text.ToLower().EndsWith("bt"))
             {
                 FirebaseEditorExtensions.SetEditorDatabaseUrl(FirebaseApp.DefaultInstance, "https://matchdb-bt01.example/");
                 reference = FirebaseDatabase.DefaultInstance.RootReference;
             }
-            else return;
+            else
+            {
+                searchR.SetActive(false);
+                joinTeam.SetActive(true);
+                joinTeamAlert.SetActive(true);
+                return;
+            }
             FirebaseDatabase.DefaultInstance.GoOnline();
             FirebaseDatabase.DefaultInstance.GetReference("created5v5").Child(teamInput.text.ToString().ToLower()).GetValueAsync().ContinueWithOnMainThread(task =>
             {
                 if (task.IsFaulted)
                 {
+                    searchR.SetActive(false);
+                    joinTeam.SetActive(true);
                 }
                 else if (task.IsCompleted)
                 {
@@ -1108,7 +1143,7 @@ public class menuManager : MonoBehaviour
                             team2_5vs.SetActive(true);
                         }
                         PlayerPrefs.SetString("room", snapshot.Key);
-                        FirebaseDatabase.DefaultInstance.GetReference("created5v5").Child(PlayerPrefs.GetString("room")).ValueChanged += eventAddedTeam5vs5;
+                        listen(FirebaseDatabase.DefaultInstance.GetReference("created5v5").Child(PlayerPrefs.GetString("room")), eventAddedTeam5vs5);
                         myTeam = team1;
                         team com = new team(team1, PlayerPrefs.GetString("playerName"), PlayerPrefs.GetInt("hero"));
                         var data = JsonUtility.ToJson(com);

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop and scene loading (UnityEngine, UnityEngine.SceneManagement):
-// lifecycle calls by name (Awake, OnEnable, Start, Update, OnTrigger*), Invoke timers, rigidbody motion and
+// lifecycle calls by name (Awake, OnEnable, Start, Update, OnTrigger*, OnDestroy), Invoke timers, rigidbody motion and
 // trigger overlaps, destruction at the end of the frame, scenes built by code registered under an index,
 // and a task scheduler that runs the script callbacks, in order, on the loop's thread. As in Unity, a task
 // continuation goes to the thread pool unless it asks for the main thread, and main-thread-only members
@@ -199,6 +199,7 @@ namespace UnityEngine
         static void Kill(GameObject g)
         {
             foreach (Transform child in g.transform.children.ToArray()) Kill(child.gameObject);
+            foreach (Component c in g.components) if (c is MonoBehaviour) Call(c, "OnDestroy");
             g.destroyed = true;
             foreach (Component c in g.components) c.destroyed = true;
             invokes.RemoveAll(i => ReferenceEquals(i.target.go, g));

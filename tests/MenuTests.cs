@@ -155,9 +155,9 @@ public class MenuTests
         menu = Play.The<menuManager>();
         Play.Do("click menuManager JoinRoom");
         Assert.False(menu.searchR.activeSelf);
-        Play.Do("type menuManager.roomInput zzz8c", "click menuManager JoinRoom", "wait 0.1");
+        Play.Do("type menuManager.roomInput zzz1d", "click menuManager JoinRoom", "wait 0.1");
         Assert.True(menu.joinRoomAlert.activeSelf);
-        Play.Do("type menuManager.roomInput QWE8c", "click menuManager JoinRoom", "wait 0.1");
+        Play.Do("type menuManager.roomInput QWE8C", "click menuManager JoinRoom", "wait 0.1");
         Assert.True(menu.room5ga.activeSelf);
         Assert.Equal("Host", menu.room5[0].text);
         Assert.Contains("\"t\":1", Db.Get("room5vs5/qwe8c/" + PlayerPrefs.GetString("player")));
@@ -174,6 +174,13 @@ public class MenuTests
         code = PlayerPrefs.GetString("room");
         Play.Do("click menuManager cancelRoom");
         Assert.Equal("null", Db.Get("room5vs5/" + code));
+        // A joiner who leaves is not taken along when the room starts.
+        Db.Set("room5vs5/qwe1d", "{\"9\":{\"n\":\"Host\",\"h\":0,\"t\":1}}");
+        Play.Do("type menuManager.roomInput qwe1d", "click menuManager JoinRoom", "wait 0.1", "click menuManager cancelRoom");
+        Debug.writer = log = new StringWriter();
+        Db.Set("room5vs5/qwe1d/asdlkjert542jj", "\"start\"");
+        Play.Do("wait 0.1");
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     [Fact]
@@ -192,6 +199,9 @@ public class MenuTests
         Assert.Contains("\"t\":2", Db.Get("o55/" + PlayerPrefs.GetString("room") + "/" + PlayerPrefs.GetString("player")));
         Assert.Equal("null", Db.Get("created5v5/" + code));
         Assert.True(menu.team5vs5Ga.activeSelf);
+        Play.Do("click menuManager cancelTeam5vs5");
+        Assert.False(menu.team5vs5Ga.activeSelf);
+        Assert.Equal("null", Db.Get("players/" + PlayerPrefs.GetString("player")));
 
         // A member takes the host's side (side 1 while the host has not changed it), and follows
         // the host into the room.
@@ -199,7 +209,10 @@ public class MenuTests
         Db.Use("matchdb-b301");
         Db.Set("created5v5/kkkb3", "{\"9\":{\"n\":\"Host\",\"h\":0,\"t\":1}}");
         menu = Play.The<menuManager>();
-        Play.Do("type menuManager.teamInput kkkb3", "click menuManager JoinTeam", "wait 0.1");
+        Play.Do("type menuManager.teamInput kkkxx", "click menuManager JoinTeam", "wait 0.1");
+        Assert.True(menu.joinTeam.activeSelf && menu.joinTeamAlert.activeSelf);
+        Assert.False(menu.searchR.activeSelf);
+        Play.Do("type menuManager.teamInput KKKB3", "click menuManager JoinTeam", "wait 0.1");
         Assert.True(menu.team5ga.activeSelf);
         Assert.True(menu.team1_5vs.activeSelf);
         Assert.Equal("Host", menu.team5[0].text);
@@ -225,6 +238,12 @@ public class MenuTests
         string id = PlayerPrefs.GetString("player"), room = "battlebeginner/" + PlayerPrefs.GetString("room");
         Assert.Contains("\"" + id + "\"", Db.Get(room));
         Play.Do("click menuManager cancelBattle", "wait 12");
+        // The left room filling up reaches no handler of this menu.
+        StringWriter log = new StringWriter();
+        Debug.writer = log;
+        Db.Set(room, "{\"search\":1," + Play.Players(10) + "}");
+        Play.Do("wait 0.1");
+        Assert.DoesNotContain("Exception", log.ToString());
         Assert.False(menu.battleRoom.activeSelf);
         Assert.Equal(string.Empty, Play.Do("show battle"));
         Assert.DoesNotContain("\"" + id + "\"", Db.Get(room));

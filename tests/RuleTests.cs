@@ -188,7 +188,7 @@ public class RuleTests
         Assert.Equal(new[] { true, true, false }, ping.pingStatusImage.Select(g => g.activeSelf));
         FirebaseDatabase.answerDelay = 0.3f;
         Play.Do("wait 20");
-        Assert.Equal(new[] { true, true, true }, ping.pingStatusImage.Select(g => g.activeSelf));
+        Assert.Equal(new[] { false, false, false }, ping.pingStatusImage.Select(g => g.activeSelf));
         Assert.False(ping.pingOver.activeSelf);
         Play.Do("wait 10");
         Assert.True(ping.pingOver.activeSelf);
