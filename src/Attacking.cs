@@ -103,6 +103,7 @@ public class Attacking : MonoBehaviour
         GameObject arr = (GameObject)Instantiate(arrows[selectedArrowIndex],firePos1.position, firePos1.rotation);
         arrow ar = arr.GetComponent<arrow>();
         ar.setOwnId(playername);
+        ar.setTeam(teamInt);
 		ar.setSpeed(arrowSpeed); 
 		ar.setDamage(attackDamage, attackPush);
         ar.setTime(attackRange);

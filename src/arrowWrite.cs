@@ -13,13 +13,13 @@ class Projectile {
     public string              s;
     public string              py;
     public Projectile(string ownerId, float _x, float _z, float _py, int _y, float range, int damage, float speed, int push, int arrowIndex, int team) {
-        // Each float is sent as text cut to at most six characters, so 12.345678 becomes "12.345"
-        // and a shorter value such as 3.5 stays whole.
-        o = ownerId;  x = _x.ToString().Substring(0,_x.ToString().Length>6?6:_x.ToString().Length);
-        y = _y;       z = _z.ToString().Substring(0,_z.ToString().Length>6?6:_z.ToString().Length);
-        py = _py.ToString().Substring(0,_py.ToString().Length>6?6:_py.ToString().Length);
+        // Each float is sent as plain decimal text (never in exponent form) cut to at most six
+        // characters, so 12.345678 becomes "12.345" and a shorter value such as 3.5 stays whole.
+        o = ownerId;  x = _x.ToString("0.######").Substring(0,_x.ToString("0.######").Length>6?6:_x.ToString("0.######").Length);
+        y = _y;       z = _z.ToString("0.######").Substring(0,_z.ToString("0.######").Length>6?6:_z.ToString("0.######").Length);
+        py = _py.ToString("0.######").Substring(0,_py.ToString("0.######").Length>6?6:_py.ToString("0.######").Length);
         i = arrowIndex; d = damage;   r = range;
-        s = speed.ToString().Substring(0,speed.ToString().Length>6?6:speed.ToString().Length);
+        s = speed.ToString("0.######").Substring(0,speed.ToString("0.######").Length>6?6:speed.ToString("0.######").Length);
         p = push;
         t = team;
     }

@@ -112,7 +112,11 @@ public class firebaseSyncPlayers : MonoBehaviour{
 					playerList.Add(clone);
 					index = idList.Count - 1;
 					nameList.Add(snapshot.Child("n").Value.ToString());
-					teamList.Add(int.Parse(snapshot.Child("t").Value.ToString()));
+					if(snapshot.HasChild("t")){
+						teamList.Add(int.Parse(snapshot.Child("t").Value.ToString()));
+					}else{
+						teamList.Add(0);
+					}
 				}else{
 					return;
 				}
@@ -210,6 +214,8 @@ public class firebaseSyncPlayers : MonoBehaviour{
 					nameList.Add(snapshot.Child("n").Value.ToString());
 					if(snapshot.HasChild("t")){
 						teamList.Add(int.Parse(snapshot.Child("t").Value.ToString()));
+					}else{
+						teamList.Add(0);
 					}
 				}else{
 					return;

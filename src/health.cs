@@ -220,17 +220,17 @@ public class health : MonoBehaviour
         switch (teamNumber)
         {
             case 0:
-                transform.position = spawnPoint.GetChild(UnityEngine.Random.Range(0, spawnPoint.childCount - 1)).transform.position;
+                transform.position = spawnPoint.GetChild(UnityEngine.Random.Range(0, spawnPoint.childCount)).transform.position;
 
                 break;
             case 1:
 
-                transform.position = spawnPoint1.GetChild(UnityEngine.Random.Range(0, spawnPoint1.childCount - 1)).transform.position;
+                transform.position = spawnPoint1.GetChild(UnityEngine.Random.Range(0, spawnPoint1.childCount)).transform.position;
                 
                 break;
             case 2:
               
-                transform.position = spawnPoint2.GetChild(UnityEngine.Random.Range(0, spawnPoint2.childCount - 1)).transform.position;
+                transform.position = spawnPoint2.GetChild(UnityEngine.Random.Range(0, spawnPoint2.childCount)).transform.position;
                 break;
         }
     }
@@ -306,7 +306,7 @@ public class health : MonoBehaviour
         this.updateHealthBar();
 
         // Bots always respawn in the first spawn group, whatever the team.
-        this.transform.position = this.spawnPoint.GetChild(UnityEngine.Random.Range(0, this.spawnPoint.childCount - 1)).transform.position;
+        this.transform.position = this.spawnPoint.GetChild(UnityEngine.Random.Range(0, this.spawnPoint.childCount)).transform.position;
     }
 
     public void reset()
@@ -354,12 +354,12 @@ public class health : MonoBehaviour
                 break;
             case 1:
 
-                transform.position = spawnPoint1.GetChild(UnityEngine.Random.Range(0, spawnPoint1.childCount - 1)).transform.position;
+                transform.position = spawnPoint1.GetChild(UnityEngine.Random.Range(0, spawnPoint1.childCount)).transform.position;
 
                 break;
             case 2:
 
-                transform.position = spawnPoint2.GetChild(UnityEngine.Random.Range(0, spawnPoint2.childCount - 1)).transform.position;
+                transform.position = spawnPoint2.GetChild(UnityEngine.Random.Range(0, spawnPoint2.childCount)).transform.position;
 
 
                 break;
@@ -1205,6 +1205,8 @@ public class health : MonoBehaviour
     {
         // This goes through addHealth, so healthMultiple scales fire damage too. With
         // healthMultiple 2 and armorLava 3, a tick takes 14.
+        // Fire has no attacker, so a death by fire credits no one.
+        this.lastAttackId = string.Empty;
         this.addHealth(-(10 - this.armorLava));
 
         if (IsInvoking("fireSec"))

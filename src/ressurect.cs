@@ -60,8 +60,8 @@ public class ressurect : MonoBehaviour {
         tim = 5;
         tttt = true;
         timer.text = "5";
-        // repeat is invoked again here, and any pending invoke from OnEnable is not cancelled, so
-        // two chains can tick together.
+        // A pending invoke from OnEnable is cancelled first, so only one chain ticks.
+        CancelInvoke("repeat");
         repeat();
     }
     void repeat()

@@ -155,7 +155,7 @@ public class scoreBoard : MonoBehaviour {
     public void updateScoreBoardTeam(int[] scores, int[] teams)
     {
         // Nothing changes once any end screen is up, so the result and coin reward happen once.
-        if (YouWinBAttle.activeSelf || gameOver.activeSelf || gameOOO.activeSelf)
+        if (YouWinBAttle.activeSelf || gameOver.activeSelf || gameOOO.activeSelf || gameOverTeam.activeSelf)
         {
             return;
         }

@@ -39,7 +39,7 @@ public class MatchTests
         Assert.Equal(2, h.GetComponent<Attacking>().selectedArrowIndex);
         Assert.Equal(new[] { "skill9", "skill14", "skill19" }, Enumerable.Range(0, 4).Select(i => h.skillStack.GetChild(i)).Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<UnityEngine.UI.Image>().sprite.name));
         Assert.Equal(new[] { true, true, false, false }, h.hearts.Select(g => g.activeSelf));
-        Assert.Contains(h.transform.position, Enumerable.Range(0, 3).Select(i => h.spawnPoint.GetChild(i).position));
+        Assert.Contains(h.transform.position, Enumerable.Range(0, h.spawnPoint.childCount).Select(i => h.spawnPoint.GetChild(i).position));
         Assert.False(h.skillAdd.activeSelf);
         Play.Do("wait 1.1");
         Assert.True(h.skillAdd.activeSelf);
@@ -265,11 +265,15 @@ public class MatchTests
     {
         Play.Fresh();
         Db.Use("matchdb-ba01");
-        Db.Set("battlebeginner/room3", "{\"search\":1,\"11\":{\"n\":\"Ann\",\"h\":3}}");
-        // Ann's lobby entry (no side) is what this match sees of her.
+        // Ann's lobby entry (no side) is what this match sees of her; Bob's client has started
+        // and written its record, with a side.
+        Db.Set("battlebeginner/room3", "{\"search\":1,\"11\":{\"n\":\"Ann\",\"h\":3},\"12\":{\"n\":\"Bob\",\"h\":0,\"t\":0}}");
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        Debug.writer = log;
         Play.Do("click menuManager searchBattleRoom", "wait 11");
         Assert.Equal(1, SceneManager.current);
-        Play.Do("db rm " + Room("/11"), "wait 0.1");
+        Play.Do("db rm " + Room("/11"), "db rm " + Room("/12"), "wait 0.1");
+        Assert.DoesNotContain("Exception", log.ToString());
         Assert.True(Play.The<scoreBoard>().YouWinBAttle.activeSelf);
         Assert.InRange(PlayerPrefs.GetInt("coin"), 300, 499);
     }

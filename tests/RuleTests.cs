@@ -252,5 +252,8 @@ public class RuleTests
         Db.Set(room + "arrow2", shot + "2}");
         Play.Do("wait 0.6");
         Assert.Equal(70, h.healthCurrent);
+        // The player's own arrow carries its side.
+        Play.Do("stick right 0 1", "wait 0.1", "stick right 0 0", "wait 0.3");
+        Assert.Equal(1, Play.The<arrow>().teamint);
     }
 }
