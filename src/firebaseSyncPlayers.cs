@@ -322,9 +322,7 @@ public class firebaseSyncPlayers : MonoBehaviour{
 					timeList.RemoveAt(index);
 					scoreList.RemoveAt(index);
 					nameList.RemoveAt(index);
-					if(index < teamList.Count){
-						teamList.RemoveAt(index);
-					}
+					teamList.RemoveAt(index);
 					if(teamPlay){
 						_scoreBoard.updateScoreBoardTeam(scoreList.ToArray(), teamList.ToArray());
 					}else{
