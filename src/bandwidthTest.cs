@@ -46,9 +46,9 @@ public class bandwidthTest : MonoBehaviour {
     public GameObject inMenuPingHigh;
     public bool InGamePlay;
     public bool dbFoundedbool;
-    int sanuulga = 0;
+    int pingWarnings = 0;
     int databaseId = 0;
-    int checkkDBType = 0;
+    int checkDBType = 0;
     int checkLimitSimul;
     public menuManager _menuManager;
     public GameObject noInternet;
@@ -77,7 +77,7 @@ public class bandwidthTest : MonoBehaviour {
         {
             return;
         }
-        checkkDBType = 0;
+        checkDBType = 0;
         databaseId = -1;
         checkLimitSimul = 99;
         dbFoundedbool = false;
@@ -89,7 +89,7 @@ public class bandwidthTest : MonoBehaviour {
         {
             return;
         }
-        checkkDBType = 1;
+        checkDBType = 1;
         databaseId = -1;
         checkLimitSimul = 99;
         dbFoundedbool = false;
@@ -101,7 +101,7 @@ public class bandwidthTest : MonoBehaviour {
         {
             return;
         }
-        checkkDBType = 2;
+        checkDBType = 2;
         databaseId = -1;
         checkLimitSimul = 90;
         dbFoundedbool = false;
@@ -113,7 +113,7 @@ public class bandwidthTest : MonoBehaviour {
         {
             return;
         }
-        checkkDBType = 3;
+        checkDBType = 3;
         checkLimitSimul = 80;
         databaseId = -1;
         dbFoundedbool = false;
@@ -157,13 +157,13 @@ public class bandwidthTest : MonoBehaviour {
                 {
                     // Picks a player id from 0 to 9999 not already in the snapshot; this loops
                     // until a free id is found.
-                    bool o = true;
-                    while (o) {
+                    bool searching = true;
+                    while (searching) {
                         int rand = Random.Range(0, 10000);
                         if (!snapshot.HasChild(rand + "")) {
                             Debug.Log(rand + "");
                             PlayerPrefs.SetString("player", rand + "");
-                            o = false;
+                            searching = false;
                         }
                     }
                     Debug.Log("DBfounded");
@@ -197,15 +197,15 @@ public class bandwidthTest : MonoBehaviour {
                 DataSnapshot snapshot = task.Result;
                 if (snapshot.ChildrenCount < checkLimitSimul)
                 {
-                    bool o = true;
-                    while (o)
+                    bool searching = true;
+                    while (searching)
                     {
                         int rand = Random.Range(0, 10000);
                         if (!snapshot.HasChild(rand + ""))
                         {
                             Debug.Log(rand + "");
                             PlayerPrefs.SetString("player", rand + "");
-                            o = false;
+                            searching = false;
                         }
                     }
                     Debug.Log("DBfounded");
@@ -239,15 +239,15 @@ public class bandwidthTest : MonoBehaviour {
                 DataSnapshot snapshot = task.Result;
                 if (snapshot.ChildrenCount < checkLimitSimul)
                 {
-                    bool o = true;
-                    while (o)
+                    bool searching = true;
+                    while (searching)
                     {
                         int rand = Random.Range(0, 10000);
                         if (!snapshot.HasChild(rand + ""))
                         {
                             Debug.Log(rand + "");
                             PlayerPrefs.SetString("player", rand + "");
-                            o = false;
+                            searching = false;
                         }
                     }
                     Debug.Log("DBfounded");
@@ -281,15 +281,15 @@ public class bandwidthTest : MonoBehaviour {
                 DataSnapshot snapshot = task.Result;
                 if (snapshot.ChildrenCount < checkLimitSimul)
                 {
-                    bool o = true;
-                    while (o)
+                    bool searching = true;
+                    while (searching)
                     {
                         int rand = Random.Range(0, 10000);
                         if (!snapshot.HasChild(rand + ""))
                         {
                             Debug.Log(rand + "");
                             PlayerPrefs.SetString("player", rand + "");
-                            o = false;
+                            searching = false;
                         }
                     }
                     Debug.Log("DBfounded");
@@ -308,7 +308,7 @@ public class bandwidthTest : MonoBehaviour {
     {
         dbFoundedbool = true;
         Debug.Log("Database selected:" + index);
-        switch (checkkDBType) {
+        switch (checkDBType) {
             case 0:
                 changeDB(databaseOnline[index]);
                 break;
@@ -337,7 +337,7 @@ public class bandwidthTest : MonoBehaviour {
             return;
         }
         databaseId++;
-        switch (checkkDBType)
+        switch (checkDBType)
         {
             case 0:
                 if (databaseId > 3)
@@ -371,7 +371,7 @@ public class bandwidthTest : MonoBehaviour {
     }
     void dbChange()
     {
-        switch (checkkDBType)
+        switch (checkDBType)
         {
             case 0:
                 changeDB(databaseOnline[databaseId]);
@@ -396,7 +396,7 @@ public class bandwidthTest : MonoBehaviour {
             pingOver.SetActive(true);
         }
     }
-    void cler()
+    void showPingBars()
     {
         foreach(GameObject g in pingStatusImage)
         {
@@ -425,21 +425,21 @@ public class bandwidthTest : MonoBehaviour {
                 reference.Child(rand+"").RemoveValueAsync();
                 // Time.time moves only with frames, so this figure is in milliseconds and is
                 // rounded to the frame rate.
-                int k = (int)((Time.time - lastTime) * 1000);
-                cler();
+                int pingMs = (int)((Time.time - lastTime) * 1000);
+                showPingBars();
                 // Under 50 ms clears the warning count. From 100 ms upward each result adds a
                 // warning, and three of them end the game while it is being played.
-                if (k < 50)
+                if (pingMs < 50)
                 {
-                    sanuulga = 0;
+                    pingWarnings = 0;
                 }
-                else if (k < 100)
+                else if (pingMs < 100)
                 {
-                    // pingStatusImage needs at least three bars; cler shows them all again before
-                    // the bars are hidden.
+                    // pingStatusImage needs at least three bars; showPingBars shows them all again
+                    // before the bars are hidden.
                     pingStatusImage[2].SetActive(false);
                 }
-                else if (k < 150)
+                else if (pingMs < 150)
                 {
                     pingStatusImage[1].SetActive(false);
                     pingStatusImage[2].SetActive(false);
@@ -447,9 +447,9 @@ public class bandwidthTest : MonoBehaviour {
                     {
                         inMenuPingHigh.SetActive(true);
                     }
-                    sanuulga += 1;
+                    pingWarnings += 1;
                 }
-                else if (k < 250)
+                else if (pingMs < 250)
                 {
                     pingStatusImage[0].SetActive(false);
                     pingStatusImage[1].SetActive(false);
@@ -458,7 +458,7 @@ public class bandwidthTest : MonoBehaviour {
                     {
                         inMenuPingHigh.SetActive(true);
                     }
-                    sanuulga += 1;
+                    pingWarnings += 1;
                 }
                 else
                 {
@@ -469,14 +469,14 @@ public class bandwidthTest : MonoBehaviour {
                     {
                         inMenuPingHigh.SetActive(true);
                     }
-                    sanuulga += 1;
+                    pingWarnings += 1;
                 }
-                if (sanuulga >= 3)
+                if (pingWarnings >= 3)
                 {
                     highPing();
                 }
-                PlayerPrefs.SetFloat("ping", k);
-                ping.text = "Ping: " + k + "ms";
+                PlayerPrefs.SetFloat("ping", pingMs);
+                ping.text = "Ping: " + pingMs + "ms";
             }
         });
         
@@ -490,8 +490,8 @@ public class bandwidthTest : MonoBehaviour {
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
             searchR.SetActive(false);
-            GameObject acs = Instantiate(noInternet);
-            acs.transform.parent = canvas.transform;
+            GameObject prompt = Instantiate(noInternet);
+            prompt.transform.parent = canvas.transform;
         }
         else
         {

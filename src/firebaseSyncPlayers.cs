@@ -415,13 +415,13 @@ public class firebaseSyncPlayers : MonoBehaviour{
 				}
 				GameObject clone = Instantiate(arrows[arrowID],new Vector3(posx,posy,posz), Quaternion.identity) as GameObject;
 				clone.transform.eulerAngles = (new Vector3(0,rot,0));
-				arrow yeah = clone.GetComponent<arrow>();
-				yeah.setTeam(team);
-				yeah.setSpeed(speed);
-				yeah.setOwnId(ownerId);
-				yeah.setDamage(damage,pushPower);
-				yeah.setTime(time);
-				yeah.setXY(posx,posz);
+				arrow ar = clone.GetComponent<arrow>();
+				ar.setTeam(team);
+				ar.setSpeed(speed);
+				ar.setOwnId(ownerId);
+				ar.setDamage(damage,pushPower);
+				ar.setTime(time);
+				ar.setXY(posx,posz);
 
 				Debug.Log("arrrrow");
 			}
@@ -540,15 +540,15 @@ public class firebaseSyncPlayers : MonoBehaviour{
 		if(withBot){
 			return;
 		}
-		float timetoday = Time.time; 
+		float now = Time.time; 
 		int index = 0;
 		List<int> toRemove = new List<int>();
 
-		if(timetoday-20 > myLastTime){
+		if(now-20 > myLastTime){
 			imNotMoved();
 		}
 		foreach(float time in timeList){
-			if(timetoday-20 > time){
+			if(now-20 > time){
 				Debug.Log(index+"_notmoved");
 				toRemove.Add(index);
 			}

@@ -27,7 +27,7 @@ public class health : MonoBehaviour
 
     private int lvl = 1;
 
-    private int lvlAwaagvi = 1;
+    private int skillPicksOwed = 1;
 
     public int gold;
 
@@ -378,12 +378,12 @@ public class health : MonoBehaviour
 
             this.updateHealthBar();
 
-            float num = Vector3.Distance(this.transform.position, new Vector3(x, 0f, y));
+            float distance = Vector3.Distance(this.transform.position, new Vector3(x, 0f, y));
             
-            // The direction vector's length equals num, so the knockback speed is pushDamage -
+            // The direction vector's length equals distance, so the knockback speed is pushDamage -
             // armorPush. For example, push 10 and armorPush 2 gives speed 8 away from the hit
             // point, whatever the distance.
-            this.GetComponent<Rigidbody>().velocity = new Vector3(this.transform.position.x - x, 0f, this.transform.position.z - y) * (float)(pushDamage - this.armorPush) / num;
+            this.GetComponent<Rigidbody>().velocity = new Vector3(this.transform.position.x - x, 0f, this.transform.position.z - y) * (float)(pushDamage - this.armorPush) / distance;
 
             if ((shake))
             {
@@ -444,9 +444,9 @@ public class health : MonoBehaviour
 
             this.LevelTxt.text = "LV " + this.lvl;
 
-            // lvlAwaagvi counts pending skill picks. It starts at 1 for the pick Start() opens
+            // skillPicksOwed counts pending skill picks. It starts at 1 for the pick Start() opens
             // after 2 seconds.
-            lvlAwaagvi++;
+            skillPicksOwed++;
 
             skillAddF();
         }
@@ -502,7 +502,7 @@ public class health : MonoBehaviour
 
             this.LevelTxt.text = "LV " + this.lvl;
 
-            lvlAwaagvi++;
+            skillPicksOwed++;
 
             skillAddF();
         }
@@ -859,12 +859,12 @@ public class health : MonoBehaviour
 
        addStack(target);
        
-        lvlAwaagvi--;
+        skillPicksOwed--;
 
         skillAdd.SetActive(false);
 
         // While picks are still owed, the chooser reopens after 0.7 s, one level at a time.
-        if (lvlAwaagvi > 0)
+        if (skillPicksOwed > 0)
         {
             Invoke("skillAddF", 0.7f);
         }

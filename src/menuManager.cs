@@ -371,7 +371,7 @@ public class menuManager : MonoBehaviour
                         {
                             // Only rooms that still carry the search flag and have at most ten
                             // child nodes (ten players, or nine players plus the flag) are
-                            // joinable. startTeam5555 removes the flag so that a started room
+                            // joinable. startTeam5vs5 removes the flag so that a started room
                             // stops taking players.
                             if (childs.ChildrenCount < 11 && childs.HasChild("search"))
                             {
@@ -522,7 +522,7 @@ public class menuManager : MonoBehaviour
         // countdown.
         if (team1Num >= 5 && team2Num>= 5)
         {
-            startTeam5555();
+            startTeam5vs5();
         }
     }
     void startTeamInTimer()
@@ -540,7 +540,7 @@ public class menuManager : MonoBehaviour
             if (roomMateCounter > 1)
             {
                 CancelInvoke("startTeamInTimer");
-                startTeam5555();
+                startTeam5vs5();
             }
             else
             {
@@ -550,7 +550,7 @@ public class menuManager : MonoBehaviour
             }
         }
     }
-    void startTeam5555()
+    void startTeam5vs5()
     {
         PlayerPrefs.SetInt("team5Bool", 1);
         PlayerPrefs.SetInt("team", myTeam);
@@ -728,10 +728,10 @@ public class menuManager : MonoBehaviour
             // database URL, for example "qwe" + "8c" gives "qwe8c". JoinTeam reads those last two
             // characters to pick which database to connect to, so the URL layout and the suffix
             // checks there must agree.
-            string Id = FirebaseEditorExtensions.GetEditorDatabaseUrl(FirebaseApp.DefaultInstance).Substring(16, 2);
-            string mycalcs = calculateName() + Id; ;
-            teamName.text ="id: "+ mycalcs;
-            PlayerPrefs.SetString("room", mycalcs);
+            string urlPart = FirebaseEditorExtensions.GetEditorDatabaseUrl(FirebaseApp.DefaultInstance).Substring(16, 2);
+            string code = calculateName() + urlPart; ;
+            teamName.text ="id: "+ code;
+            PlayerPrefs.SetString("room", code);
             var room = PlayerPrefs.GetString("room");
             var roomtype = PlayerPrefs.GetString("roomtype");
             var player = PlayerPrefs.GetString("player");
@@ -840,10 +840,10 @@ public class menuManager : MonoBehaviour
             PlayerPrefs.SetString("roomtype", "room5vs5");
             // Same code scheme as createTeam5vs5: three letters plus two URL characters, which
             // JoinRoom matches with EndsWith to choose the database.
-            string Id = FirebaseEditorExtensions.GetEditorDatabaseUrl(FirebaseApp.DefaultInstance).Substring(16, 2);
-            string mycalcs = calculateName() + Id;;
-            name5.text ="id: "+ mycalcs;
-            PlayerPrefs.SetString("room", mycalcs);
+            string urlPart = FirebaseEditorExtensions.GetEditorDatabaseUrl(FirebaseApp.DefaultInstance).Substring(16, 2);
+            string code = calculateName() + urlPart;;
+            name5.text ="id: "+ code;
+            PlayerPrefs.SetString("room", code);
             var room = PlayerPrefs.GetString("room");
             var roomtype = PlayerPrefs.GetString("roomtype");
             var player = PlayerPrefs.GetString("player");
@@ -1216,22 +1216,22 @@ public class menuManager : MonoBehaviour
                 // Picks a room name in [0, 1000000) that does not yet exist under "o55"; the loop
                 // runs until an unused number is found.
                 bool notCreated = true;
-                string roomf = string.Empty;
+                string newRoom = string.Empty;
                 while (notCreated)
                 {
                     int gen = Random.Range(000000, 1000000);
                     if (!snapshot.HasChild("room" + gen))
                     {
-                        roomf = "room" + gen;
+                        newRoom = "room" + gen;
                         notCreated = false;
                     }
                 }
                 // The target room name is written under the team first, so members see it through
                 // eventAddedTeam5vs5 before the team node is deleted on the next line.
                 reference.Child("created5v5").Child(PlayerPrefs.GetString("room")
-                        ).Child("asdlkjert542jj").SetValueAsync(roomf);
+                        ).Child("asdlkjert542jj").SetValueAsync(newRoom);
                 reference.Child("created5v5").Child(PlayerPrefs.GetString("room")).RemoveValueAsync();
-                PlayerPrefs.SetString("room", roomf);
+                PlayerPrefs.SetString("room", newRoom);
             }
 
         });
@@ -1478,15 +1478,15 @@ public class menuManager : MonoBehaviour
     {
         string alphabet = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
         alphabet = alphabet.ToLower();
-        string myCurCalcs = string.Empty;
+        string letters = string.Empty;
         // Random.Range with int arguments excludes the upper bound, so Range(3, 4) always yields 3
         // and every code body is three lowercase letters.
         int totalChar = Random.Range(3, 4);
         for (int i = 0; i < totalChar; i++)
         {
-            myCurCalcs += alphabet[Random.Range(0, alphabet.Length)];
+            letters += alphabet[Random.Range(0, alphabet.Length)];
         }
-        return myCurCalcs;
+        return letters;
 
     }
 }

@@ -69,7 +69,7 @@ public class playManager : MonoBehaviour {
             Application.Quit();
         }
 	}
-    void disableDoubleGameO()
+    void hideDoubleClick()
     {
         if (doubleClick != null)
         {
@@ -79,7 +79,7 @@ public class playManager : MonoBehaviour {
     void disableDoubleClick()
     {
         exitCount = 0;
-        disableDoubleGameO();
+        hideDoubleClick();
     }
 
     // Social Media Links and Rate Me Button.

@@ -12,7 +12,7 @@ public class playerWrite : MonoBehaviour
     public Image healthBarFill;
     public Transform lookRot;
     public string playerNameString;
-    private int teamt;
+    private int team;
     private int lastLine = 0;
     private int lastSize = 0;
     // Use this for initialization
@@ -50,7 +50,7 @@ public class playerWrite : MonoBehaviour
 
     public void setTeam(int i)
     {
-        teamt = i;
+        team = i;
         // Only team 2 recolours the fill. Other teams keep its existing colour.
         if (i == 2)
         {
@@ -60,7 +60,7 @@ public class playerWrite : MonoBehaviour
 
     public int getTeam()
     {
-        return teamt;
+        return team;
     }
 
     public void setName(string nam)

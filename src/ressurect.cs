@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class ressurect : MonoBehaviour {
 
     public Text timer;
-    bool tttt;
+    bool autoRevive;
 
     public GameObject GameOver;
     public GameObject heart;
@@ -35,9 +35,9 @@ public class ressurect : MonoBehaviour {
             return;
         }
         tim = 10;
-        int hears = PlayerPrefs.GetInt("heart");
+        int hearts = PlayerPrefs.GetInt("heart");
         timer.text = "10";
-        if (hears > 0)
+        if (hearts > 0)
         {
             heart.SetActive(true);
             ress.SetActive(true);
@@ -52,13 +52,13 @@ public class ressurect : MonoBehaviour {
         repeat();
     }
     /// <summary>
-    /// tttt stays true from here on, so a later countdown that runs out calls reset instead of
+    /// autoRevive stays true from here on, so a later countdown that runs out calls reset instead of
     /// showing game over.
     /// </summary>
     public void setTime5()
     {
         tim = 5;
-        tttt = true;
+        autoRevive = true;
         timer.text = "5";
         // A pending invoke from OnEnable is cancelled first, so only one chain ticks.
         CancelInvoke("repeat");
@@ -78,7 +78,7 @@ public class ressurect : MonoBehaviour {
         if (tim < 0)
         {
             timer.text = "0";
-            if (tttt)
+            if (autoRevive)
             {
                 _health.reset();
             }

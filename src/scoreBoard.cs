@@ -101,8 +101,8 @@ public class scoreBoard : MonoBehaviour {
     {
         Debug.Log("upfate");
         clear();
-        int selfToleranceLevel = 0;
-        // Exchange sort; each swap that moves the tracked index updates selfToleranceLevel to its
+        int selfRow = 0;
+        // Exchange sort; each swap that moves the tracked index updates selfRow to its
         // new slot. With scores {3,8,5} the self entry ends at index 2.
         for (int i = 0; i < idlist.Length - 1; i++)
         {
@@ -110,17 +110,17 @@ public class scoreBoard : MonoBehaviour {
             {
                 if (scores[i] < scores[j])
                 {
-                    if (selfToleranceLevel == i)
+                    if (selfRow == i)
                     {
-                        selfToleranceLevel = j;
+                        selfRow = j;
                     }
-                    else if (selfToleranceLevel == j)
+                    else if (selfRow == j)
                     {
-                        selfToleranceLevel = i;
+                        selfRow = i;
                     }
-                    int am = scores[i];
+                    int score = scores[i];
                     scores[i] = scores[j];
-                    scores[j] = am;
+                    scores[j] = score;
                     string name = idlist[i];
                     idlist[i] = idlist[j];
                     idlist[j] = name;
@@ -138,14 +138,14 @@ public class scoreBoard : MonoBehaviour {
             textsscores[i].text = scores[i] + "";
         }
         // The own row is coloured only when it is one of the six.
-        if (selfToleranceLevel < 6)
+        if (selfRow < 6)
         {
-            indexs[selfToleranceLevel].color = Color.yellow;
-            textsName[selfToleranceLevel].color = Color.yellow;
-            textsscores[selfToleranceLevel].color = Color.yellow;
+            indexs[selfRow].color = Color.yellow;
+            textsName[selfRow].color = Color.yellow;
+            textsscores[selfRow].color = Color.yellow;
         }
-        selfIndex.text = (selfToleranceLevel + 1) + "";
-        selfScore.text = scores[selfToleranceLevel] + "";
+        selfIndex.text = (selfRow + 1) + "";
+        selfScore.text = scores[selfRow] + "";
         PlayerPrefs.SetString("last", selfScore.text);
     }
     /// <summary>
@@ -162,8 +162,8 @@ public class scoreBoard : MonoBehaviour {
         // find red team and blue
         int redScore = 0;
         int blueScore = 0;
-        bool hasRoom1 = false;       
-        bool hasRoom0 = false;
+        bool hasBlue = false;       
+        bool hasRed = false;
         selfScore1.text = scores[0] + "";
         PlayerPrefs.SetString("last", selfScore1.text);
         for (int i = 0; i < teams.Length; i++)
@@ -171,23 +171,23 @@ public class scoreBoard : MonoBehaviour {
             if (teams[i] == 1)
             {
                 redScore += scores[i];
-                hasRoom0 = true;
+                hasRed = true;
             }
             else
             {
                 blueScore += scores[i];
-                hasRoom1 = true;
+                hasBlue = true;
             }
         }
         red.text = redScore + "";
         blue.text = blueScore + "";
 
         //oneroom if destory the enemt
-        if (!hasRoom1 && roomWinBool)
+        if (!hasBlue && roomWinBool)
         {
             redScore = 30;
         }
-        if (!hasRoom0 && roomWinBool)
+        if (!hasRed && roomWinBool)
         {
             blueScore = 30;
         }
@@ -225,16 +225,16 @@ public class scoreBoard : MonoBehaviour {
             }
             // Coins scale with the player's own score; Random.Range on ints leaves out the upper
             // bound, so score 4 gives 40 to 79.
-            int feff = int.Parse(selfScore1.text);
+            int ownScore = int.Parse(selfScore1.text);
             // The same team value gives the large reward on a red win here and the small one on a
             // blue win below.
             if (PlayerPrefs.GetInt("team")==1)
             {
-                team5coin.toCoin(Random.Range(feff * 10, feff * 20));
+                team5coin.toCoin(Random.Range(ownScore * 10, ownScore * 20));
             }
             else
             {
-                team5coin.toCoin(Random.Range(feff * 5, feff * 10));
+                team5coin.toCoin(Random.Range(ownScore * 5, ownScore * 10));
             }
         }
         if (blueScore >= 30)
@@ -271,14 +271,14 @@ public class scoreBoard : MonoBehaviour {
                 TeamVIctoryROom.gameObject.transform.parent.GetComponent<Image>().color = Color.blue;
                 attackRoom.text = selfScore1.text;
             }
-            int feff = int.Parse(selfScore1.text);
+            int ownScore = int.Parse(selfScore1.text);
             if (PlayerPrefs.GetInt("team") != 1)
             {
-                team5coin.toCoin(Random.Range(feff * 10, feff * 20));
+                team5coin.toCoin(Random.Range(ownScore * 10, ownScore * 20));
             }
             else
             {
-                team5coin.toCoin(Random.Range(feff * 5, feff * 10));
+                team5coin.toCoin(Random.Range(ownScore * 5, ownScore * 10));
             }
         }
     }
