@@ -100,7 +100,7 @@ public class Attacking : MonoBehaviour
             _playerFire.attacking(randomid, selectedArrowIndex,firePos1.position.x, firePos1.position.z, firePos1.position.y, (int)firePos1.eulerAngles.y,attackDamage,attackRange,arrowSpeed,attackPush,playername,teamInt);
         }
 
-        GameObject arr = (GameObject)Instantiate(arrows[selectedArrowIndex],firePos1.position, firePos1.rotation);
+        GameObject arr = Instantiate(arrows[selectedArrowIndex],firePos1.position, firePos1.rotation);
         arrow ar = arr.GetComponent<arrow>();
         ar.setOwnId(playername);
         ar.setTeam(teamInt);

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Firebase.Database;
 using Firebase;
-using System.Runtime;
-using System.Runtime.CompilerServices;
 
 using UnityEngine.UI;
 
@@ -101,12 +99,12 @@ public class firebaseSyncPlayers : MonoBehaviour{
 			DataSnapshot snapshot = arg.Snapshot;
 			if (arg.Snapshot.Key != PlayerPrefs.GetString("player")){
 				int index = 0;
-				if(idList.Contains(snapshot.Key.ToString())){
-					index = idList.IndexOf(snapshot.Key.ToString());
+				if(idList.Contains(snapshot.Key)){
+					index = idList.IndexOf(snapshot.Key);
 				}else if(snapshot.HasChild("n")){
-					GameObject clone = Instantiate(players[0]) as GameObject;
+					GameObject clone = Instantiate(players[0]);
 					clone.transform.position = new Vector3(-2.52f, 4.505f, -80);
-					idList.Add(snapshot.Key.ToString());
+					idList.Add(snapshot.Key);
 					timeList.Add(Time.time);
 					scoreList.Add(0);
 					playerList.Add(clone);
@@ -202,11 +200,11 @@ public class firebaseSyncPlayers : MonoBehaviour{
 			if (arg.Snapshot.Key != PlayerPrefs.GetString("player")){
 				int index = 0;
 				if(idList.Contains(snapshot.Key)){
-					index = idList.IndexOf(snapshot.Key.ToString());
+					index = idList.IndexOf(snapshot.Key);
 				}else if(snapshot.HasChild("n")){
-					GameObject clone = Instantiate(players[0]) as GameObject;
+					GameObject clone = Instantiate(players[0]);
 					clone.transform.position = new Vector3(-2.52f, 4.505f, -80);
-					idList.Add(snapshot.Key.ToString());
+					idList.Add(snapshot.Key);
 					scoreList.Add(0);
 					timeList.Add(Time.time);
 					playerList.Add(clone);
@@ -314,11 +312,11 @@ public class firebaseSyncPlayers : MonoBehaviour{
 			DataSnapshot snapshot = arg.Snapshot;
 			if (snapshot.Key != PlayerPrefs.GetString("player")){
 				if(idList.Contains(snapshot.Key)){
-					int index = idList.IndexOf(snapshot.Key.ToString());
+					int index = idList.IndexOf(snapshot.Key);
 					playerList[index].GetComponent<playerWrite>().healthCurrent(0);
 					playerList[index].GetComponent<playerWrite>().destroyer();
 					playerList.RemoveAt(index);
-					idList.Remove(snapshot.Key.ToString());
+					idList.Remove(snapshot.Key);
 					timeList.RemoveAt(index);
 					scoreList.RemoveAt(index);
 					nameList.RemoveAt(index);
@@ -386,8 +384,8 @@ public class firebaseSyncPlayers : MonoBehaviour{
 			Debug.Log(arrowNameList.Count+"_countas");
 			Debug.Log((_playerFire== null).ToString());
 			if(arrowNameList.Contains(key) ){
-				reference.Child(roomtype).Child(room+"_arrow").Child(arg.Snapshot.Key.ToString()).RemoveValueAsync();
-				arrowNameList.Remove(arg.Snapshot.Key.ToString());
+				reference.Child(roomtype).Child(room+"_arrow").Child(arg.Snapshot.Key).RemoveValueAsync();
+				arrowNameList.Remove(arg.Snapshot.Key);
 				Debug.Log(key+"_deleted");
 			}else{
 				DataSnapshot snapshot = arg.Snapshot;
@@ -413,7 +411,7 @@ public class firebaseSyncPlayers : MonoBehaviour{
 				if(arrowID < 0 || arrowID >= arrows.Count){
 					return;
 				}
-				GameObject clone = Instantiate(arrows[arrowID],new Vector3(posx,posy,posz), Quaternion.identity) as GameObject;
+				GameObject clone = Instantiate(arrows[arrowID],new Vector3(posx,posy,posz), Quaternion.identity);
 				clone.transform.eulerAngles = (new Vector3(0,rot,0));
 				arrow ar = clone.GetComponent<arrow>();
 				ar.setTeam(team);
@@ -445,11 +443,11 @@ public class firebaseSyncPlayers : MonoBehaviour{
 			}
 			if(!explist.Contains(key)){
 				if(type == 0){
-					GameObject clone = Instantiate(instHealth,this.exp.transform.GetChild(key).position, this.exp.transform.GetChild(key).rotation) as GameObject;
+					GameObject clone = Instantiate(instHealth,this.exp.transform.GetChild(key).position, this.exp.transform.GetChild(key).rotation);
 					clone.name = snapshot.Key;
 					clone.transform.parent = expParent;
 				}else{
-					GameObject clone = Instantiate(instExp,this.exp.transform.GetChild(key).position, this.exp.transform.GetChild(key).rotation) as GameObject;
+					GameObject clone = Instantiate(instExp,this.exp.transform.GetChild(key).position, this.exp.transform.GetChild(key).rotation);
 					clone.name = snapshot.Key;
 					clone.transform.parent = expParent;
 				}
@@ -477,12 +475,12 @@ public class firebaseSyncPlayers : MonoBehaviour{
 			int index = UnityEngine.Random.Range(0,this.exp.transform.childCount);
 			if(!explist.Contains(index)){
 				if(UnityEngine.Random.Range(0,5)==0){
-					GameObject clone = Instantiate(instHealth,this.exp.transform.GetChild(index).position, this.exp.transform.GetChild(index).rotation) as GameObject;
+					GameObject clone = Instantiate(instHealth,this.exp.transform.GetChild(index).position, this.exp.transform.GetChild(index).rotation);
 					clone.name = index.ToString();
 					reference.Child(roomtype).Child(room+"_exp").Child(index.ToString()).SetValueAsync(0);
 					clone.transform.parent = expParent;
 				}else{
-					GameObject clone = Instantiate(instExp,this.exp.transform.GetChild(index).position, this.exp.transform.GetChild(index).rotation) as GameObject;
+					GameObject clone = Instantiate(instExp,this.exp.transform.GetChild(index).position, this.exp.transform.GetChild(index).rotation);
 					clone.name = index.ToString();
 					reference.Child(roomtype).Child(room+"_exp").Child(index.ToString()).SetValueAsync(1);
 					clone.transform.parent = expParent;

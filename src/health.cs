@@ -148,9 +148,9 @@ public class health : MonoBehaviour
         // The ingame flag is set on entering the match scene.
         PlayerPrefs.SetInt("ingame", 1);
 
-        healthBar.maxValue = (float)healthMax;
+        healthBar.maxValue = healthMax;
 
-        healthBar.value = (float)healthMax;
+        healthBar.value = healthMax;
 
         playerName.text = PlayerPrefs.GetString("playerName");
 
@@ -383,9 +383,9 @@ public class health : MonoBehaviour
             // The direction vector's length equals distance, so the knockback speed is pushDamage -
             // armorPush. For example, push 10 and armorPush 2 gives speed 8 away from the hit
             // point, whatever the distance.
-            this.GetComponent<Rigidbody>().velocity = new Vector3(this.transform.position.x - x, 0f, this.transform.position.z - y) * (float)(pushDamage - this.armorPush) / distance;
+            this.GetComponent<Rigidbody>().velocity = new Vector3(this.transform.position.x - x, 0f, this.transform.position.z - y) * (pushDamage - this.armorPush) / distance;
 
-            if ((shake))
+            if (shake)
             {
                 GameObject.FindGameObjectWithTag("MainCamera").GetComponent<ShakeCamera>().DoShake();
             }
@@ -395,7 +395,7 @@ public class health : MonoBehaviour
     public void addMaxHealth(int health1)
     {
         this.healthMax += health1;
-        this.healthBar.maxValue = (float)this.healthMax;
+        this.healthBar.maxValue = this.healthMax;
 
         // Raising max health also heals by the same amount, so the missing health stays the same.
         this.healthCurrent += health1;
@@ -438,7 +438,7 @@ public class health : MonoBehaviour
 
             this.xpLvlStart += this.xpAddLvlPer;
 
-            this.xpBar.maxValue = (float)this.xpLvlStart;
+            this.xpBar.maxValue = this.xpLvlStart;
 
            
 
@@ -455,7 +455,7 @@ public class health : MonoBehaviour
             this._partXp.Play();
         }
 
-        this.xpBar.value = (float)this.xp;
+        this.xpBar.value = this.xp;
     }
 
     public void addExp(int val)
@@ -496,7 +496,7 @@ public class health : MonoBehaviour
 
             this.xpLvlStart += this.xpAddLvlPer;
 
-            this.xpBar.maxValue = (float)this.xpLvlStart;
+            this.xpBar.maxValue = this.xpLvlStart;
 
            
 
@@ -511,7 +511,7 @@ public class health : MonoBehaviour
             this._partXp.Play();
         }
 
-        this.xpBar.value = (float)this.xp;
+        this.xpBar.value = this.xp;
     }
 
     public void addHealth(int i)
@@ -524,15 +524,7 @@ public class health : MonoBehaviour
         // Amounts of exactly 5 play no particle. Every other amount does, when shake is set.
         if (i != 5 && shake)
         {
-            if (i > 0)
-            {
-                _particleHealth.Play();
-            }
-            else
-            {
-                 _particleHealth.Play();
-            }
-
+            _particleHealth.Play();
         }
 
         // healthMultiple scales both healing and damage routed through here.
@@ -558,7 +550,7 @@ public class health : MonoBehaviour
             this.healthCurrent = this.healthMax;
         }
 
-        this.healthBar.value = (float)this.healthCurrent;
+        this.healthBar.value = this.healthCurrent;
 
         if (_playerFirebase != null)
         {

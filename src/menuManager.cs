@@ -193,7 +193,6 @@ public class menuManager : MonoBehaviour
     /// </summary>
     public void databaseSelected()
     {
-        reference = null;
         reference = FirebaseDatabase.DefaultInstance.RootReference;
         FirebaseDatabase.DefaultInstance.GoOnline();
         Invoke(functionName, 0);
@@ -301,7 +300,7 @@ public class menuManager : MonoBehaviour
                            if (childs.ChildrenCount < 10)
                            {
 
-                               PlayerPrefs.SetString("room", childs.Key.ToString());
+                               PlayerPrefs.SetString("room", childs.Key);
                                reference.Child("players").Child(PlayerPrefs.GetString("player")).SetValueAsync(1);
                                startingGo.SetActive(true);
                                SceneManager.LoadScene(1);
@@ -376,7 +375,7 @@ public class menuManager : MonoBehaviour
                             if (childs.ChildrenCount < 11 && childs.HasChild("search"))
                             {
                                 PlayerPrefs.SetString("room", childs.Key);
-                                int total = (int)childs.ChildrenCount;int team1Num = 0; int team2Num = 0;
+                                int team1Num = 0; int team2Num = 0;
                                 // The team is balanced only when none is fixed yet. A group coming
                                 // from a private team keeps its own side.
                                 if (myTeam == 0)
@@ -592,7 +591,7 @@ public class menuManager : MonoBehaviour
                             if (childs.ChildrenCount < 11 && childs.HasChild("search"))
                             {
 
-                                PlayerPrefs.SetString("room", childs.Key.ToString());
+                                PlayerPrefs.SetString("room", childs.Key);
                                 createBattleEvent(false);
                                 return;
                             }
@@ -729,7 +728,7 @@ public class menuManager : MonoBehaviour
             // characters to pick which database to connect to, so the URL layout and the suffix
             // checks there must agree.
             string urlPart = FirebaseEditorExtensions.GetEditorDatabaseUrl(FirebaseApp.DefaultInstance).Substring(16, 2);
-            string code = calculateName() + urlPart; ;
+            string code = calculateName() + urlPart;
             teamName.text ="id: "+ code;
             PlayerPrefs.SetString("room", code);
             var room = PlayerPrefs.GetString("room");
@@ -841,7 +840,7 @@ public class menuManager : MonoBehaviour
             // Same code scheme as createTeam5vs5: three letters plus two URL characters, which
             // JoinRoom matches with EndsWith to choose the database.
             string urlPart = FirebaseEditorExtensions.GetEditorDatabaseUrl(FirebaseApp.DefaultInstance).Substring(16, 2);
-            string code = calculateName() + urlPart;;
+            string code = calculateName() + urlPart;
             name5.text ="id: "+ code;
             PlayerPrefs.SetString("room", code);
             var room = PlayerPrefs.GetString("room");
@@ -1009,7 +1008,7 @@ public class menuManager : MonoBehaviour
             FirebaseDatabase.DefaultInstance.GoOnline();
             // The typed code is lowercased before lookup because generated codes are lowercase
             // letters plus the URL characters.
-            FirebaseDatabase.DefaultInstance.GetReference("room5vs5").Child(roomInput.text.ToString().ToLower()).GetValueAsync().ContinueWithOnMainThread(task =>
+            FirebaseDatabase.DefaultInstance.GetReference("room5vs5").Child(roomInput.text.ToLower()).GetValueAsync().ContinueWithOnMainThread(task =>
             {
                 if (task.IsFaulted)
                 {
@@ -1048,9 +1047,9 @@ public class menuManager : MonoBehaviour
                         string Id = Random.Range(100, 100000).ToString();
                         PlayerPrefs.SetString("roomtype", "room5vs5");
                         
-                        PlayerPrefs.SetString("player", Id+string.Empty);
+                        PlayerPrefs.SetString("player", Id);
                         
-                        reference.Child("players").Child(Id.ToString()).SetValueAsync(1);
+                        reference.Child("players").Child(Id).SetValueAsync(1);
                         reference.Child("room5vs5").Child(PlayerPrefs.GetString("room")).Child(Id).SetRawJsonValueAsync(data);
                         room5ga.SetActive(true);
                         joinRoom.SetActive(false);
@@ -1111,7 +1110,7 @@ public class menuManager : MonoBehaviour
                 return;
             }
             FirebaseDatabase.DefaultInstance.GoOnline();
-            FirebaseDatabase.DefaultInstance.GetReference("created5v5").Child(teamInput.text.ToString().ToLower()).GetValueAsync().ContinueWithOnMainThread(task =>
+            FirebaseDatabase.DefaultInstance.GetReference("created5v5").Child(teamInput.text.ToLower()).GetValueAsync().ContinueWithOnMainThread(task =>
             {
                 if (task.IsFaulted)
                 {
@@ -1150,7 +1149,7 @@ public class menuManager : MonoBehaviour
                         // Same random key scheme as JoinRoom, in [100, 100000).
                         string Id = Random.Range(100, 100000).ToString();
                         PlayerPrefs.SetString("player", Id);
-                        reference.Child("players").Child(Id.ToString()).SetValueAsync(1);
+                        reference.Child("players").Child(Id).SetValueAsync(1);
                         reference.Child("created5v5").Child(PlayerPrefs.GetString("room")).Child(Id).SetRawJsonValueAsync(data);
                         team5ga.SetActive(true);
                         joinTeam.SetActive(false);

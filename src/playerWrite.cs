@@ -28,7 +28,6 @@ public class playerWrite : MonoBehaviour
     public void reset()
     {
         this.gameObject.SetActive(true);
-        healthBar.maxValue = healthBar.maxValue;
     }
     public void setHero(int index)
     {
@@ -73,15 +72,14 @@ public class playerWrite : MonoBehaviour
     {
         healthBar.maxValue = health1;
         healthBar.value = current;
-        int between = health1;
         // The line index is max/50 - 2, so 300 shows line 4. At 450 or more, the earlier line
         // stays shown.
-        if (between / 50 - 2 < 7)
+        if (health1 / 50 - 2 < 7)
         {
             // The old line is hidden first, so only one line is active.
             healthBarLines[lastLine].SetActive(false);
-            lastLine = between / 50 - 2;
-            healthBarLines[between / 50 - 2].SetActive(true);
+            lastLine = health1 / 50 - 2;
+            healthBarLines[health1 / 50 - 2].SetActive(true);
         }
     }
 
@@ -102,12 +100,11 @@ public class playerWrite : MonoBehaviour
     public void healthMax(int val)
     {
         healthBar.maxValue = val;
-        int between = val;
-        if (between / 50 - 2 < 7)
+        if (val / 50 - 2 < 7)
         {
             healthBarLines[lastLine].SetActive(false);
-            lastLine = between / 50 - 2;
-            healthBarLines[between / 50 - 2].SetActive(true);
+            lastLine = val / 50 - 2;
+            healthBarLines[val / 50 - 2].SetActive(true);
         }
     }
 
@@ -133,11 +130,11 @@ public class playerWrite : MonoBehaviour
 
     public void animAttack(int val)
     {
-        _anom.SetBool("isAttacking", val == 1 ? true : false);
+        _anom.SetBool("isAttacking", val == 1);
     }
     public void animRunning(int val)
     {
-        _anom.SetBool("isRunning", val == 1 ? true : false);
+        _anom.SetBool("isRunning", val == 1);
     }
 
     void localDest()
