@@ -34,8 +34,8 @@ public class bandwidthTest : MonoBehaviour {
         "matchdb-8c01"
     };
     /// <summary>
-    /// The shard names below are used as database host names; each mode's list length has to match
-    /// the wrap limits in nextDataBase.
+    /// The shard names above are used as database host names; nextDataBase wraps at the end of each
+    /// mode's list.
     /// </summary>
     DatabaseReference reference;
     float lastTime;
@@ -340,25 +340,25 @@ public class bandwidthTest : MonoBehaviour {
         switch (checkDBType)
         {
             case 0:
-                if (databaseId > 3)
+                if (databaseId >= databaseOnline.Length)
                 {
                     databaseId = 0;
                 }
                 break;
             case 1:
-                if (databaseId > 2)
+                if (databaseId >= databaseBattle.Length)
                 {
                     databaseId = 0;
                 }
                 break;
             case 2:
-                if (databaseId > 2)
+                if (databaseId >= databaseTeam.Length)
                 {
                     databaseId = 0;
                 }
                 break;
             case 3:
-                if (databaseId > 1)
+                if (databaseId >= databaseRoom.Length)
                 {
                     databaseId = 0;
                 }
