@@ -449,17 +449,6 @@ public class bandwidthTest : MonoBehaviour {
                     }
                     pingWarnings += 1;
                 }
-                else if (pingMs < 250)
-                {
-                    pingStatusImage[0].SetActive(false);
-                    pingStatusImage[1].SetActive(false);
-                    pingStatusImage[2].SetActive(false);
-                    if (!InGamePlay)
-                    {
-                        inMenuPingHigh.SetActive(true);
-                    }
-                    pingWarnings += 1;
-                }
                 else
                 {
                     pingStatusImage[0].SetActive(false);
